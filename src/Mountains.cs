@@ -1,0 +1,45 @@
+using UnityEngine;
+
+public class Mountains : MonoBehaviour {
+
+	public static Mountains instance;
+	public GameObject[] mountains;
+	public GameObject[] snowyTops;
+
+	void Awake() {
+		instance = this;
+		if (DataScript.christmas) {
+			foreach (GameObject go in snowyTops) {
+				go.SetActive(true);
+			}
+		}
+		SetColors();
+	}
+
+	public void SetColors() {
+		Color mColor = ColorScript.instance.palettes[ColorScript.instance.index].mountains;
+		foreach (GameObject m in mountains) {
+			LeanTween.cancel(m);
+			// Layers further back (larger z) blend more toward the current colour and take a
+			// larger hue shift, e.g. z 4 gives a 40% blend and amount -2.
+			LeanTween.color(m, ShiftHue(Color.Lerp(mColor, ColorScript.instance.GetCurrentColor(), (m.transform.position.z - 2f)/5f), Mathf.RoundToInt((m.transform.position.z - 2f) * -1)), 0.5f);
+		}
+	}
+
+	public void SetColorsTest() {
+		Color mColor = ColorScript.instance.palettes[ColorScript.instance.index].mountains;
+		foreach (GameObject m in mountains) {
+			m.GetComponent<SpriteRenderer>().color = mColor;
+		}
+	}
+
+	/// <summary>
+	/// amount counts 1/255 steps of the hue cycle. C# % keeps the sign, so a negative amount at hue
+	/// 0 leaves h negative.
+	/// </summary>
+	Color ShiftHue(Color source, int amount) {
+		HSBColor hsb = HSBColor.FromColor(source);
+		hsb.h = (hsb.h + amount/255f) % 1;
+		return hsb.ToColor();
+	}
+}
