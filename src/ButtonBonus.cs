@@ -151,7 +151,7 @@ public class ButtonBonus : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
                 {
                     DataScript.instance.ShowAd("Unlock");
 
-                    DataScript.coins = DataScript.instance.birds[unlockBirdIndex].price;
+                    DataScript.coins += DataScript.instance.birds[unlockBirdIndex].price;
                     GameObject.FindGameObjectWithTag("SkinScrollPanel").GetComponent<SkinScrollPanel>().UnlockSkin(unlockBirdIndex, false);
 
                     DataScript.instance.EarnCoin(-DataScript.instance.birds[unlockBirdIndex].price);

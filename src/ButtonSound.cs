@@ -13,8 +13,8 @@ public class ButtonSound : MonoBehaviour
 
     public void ToggleAudio()
     {
-        // Any volume above 0 counts as on, so muting always sets 0 and unmuting always restores
-        // full volume 1.
+        // Any volume above 0 counts as on, so muting always sets 0 and unmuting restores the
+        // player's volume setting.
         if (AudioListener.volume > 0)
         {
             AudioListener.volume = 0;
@@ -27,7 +27,7 @@ public class ButtonSound : MonoBehaviour
         }
         else
         {
-            AudioListener.volume = 1;
+            AudioListener.volume = DataScript.volume * 0.2f;
             DataScript.soundOn = true;
             soundOn.GetComponent<Image>().enabled = true;
             sound.GetComponent<RectTransform>().sizeDelta = new Vector2(30, 30);

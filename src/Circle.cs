@@ -450,7 +450,7 @@ public class Circle : MonoBehaviour {
 		if (!GetComponent<CircleCollider2D>().enabled) {
 			GetComponent<CircleCollider2D> ().enabled = true;
 		}
-		if (DataScript.instance.currentBird.ability != DataScript.Ability.PowerUpNoFade) {
+		if (DataScript.instance.currentBird.ability != DataScript.Ability.PowerUpNoFade || !DataScript.birdSpecialties) {
 			yield return StartCoroutine (CoroutineUtil.WaitForRealSeconds (3.5f));
 			LeanTween.alpha (gameObject, .2f, .35f).setEase (LeanTweenType.easeInOutSine).setLoopPingPong ();
 			yield return StartCoroutine (CoroutineUtil.WaitForRealSeconds (2.5f));

@@ -35,6 +35,7 @@ public class FyberScript : MonoBehaviour {
         FyberCallback.AdAvailable += OnAdAvailable;
         FyberCallback.AdNotAvailable += OnAdNotAvailable;
         FyberCallback.RequestFail += OnRequestFail;
+        FyberCallback.AdFinished += OnAdFinished;
         FyberCallback.VirtualCurrencySuccess += OnCurrencyResponse;
         FyberCallback.VirtualCurrencyError += OnCurrencyErrorResponse;
     }
@@ -44,6 +45,7 @@ public class FyberScript : MonoBehaviour {
         FyberCallback.AdAvailable -= OnAdAvailable;
         FyberCallback.AdNotAvailable -= OnAdNotAvailable;
         FyberCallback.RequestFail -= OnRequestFail;
+        FyberCallback.AdFinished -= OnAdFinished;
         FyberCallback.VirtualCurrencySuccess -= OnCurrencyResponse;
         FyberCallback.VirtualCurrencyError -= OnCurrencyErrorResponse;
     }

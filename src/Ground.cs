@@ -190,7 +190,7 @@ public class Ground : MonoBehaviour {
 					bestBadgeScaleID = LeanTween.scale (bestBadge, Vector3.one * 0.75f, 0.75f).setEase (LeanTweenType.easeInOutSine).setLoopPingPong (-1).id;
 				}
 				if (Analytics.gua != null)
-					Analytics.gua.sendEventHit ("Stats Ver: " + Analytics.gua.appVersion, "Best Score (Session)", "Best: " + DataScript.highScore + " | Round: " + DataScript.roundCount, 1);
+					Analytics.gua.sendEventHit ("Stats Ver: " + Analytics.gua.appVersion, "Best Score (Session)", "Best: " + DataScript.sessionBest + " | Round: " + DataScript.roundCount, 1);
 			}
 			if (leafScript.score > DataScript.dailyBest) 
 			{
@@ -205,7 +205,7 @@ public class Ground : MonoBehaviour {
 					bestBadgeScaleID = LeanTween.scale (bestBadge, Vector3.one * 0.75f, 0.75f).setEase (LeanTweenType.easeInOutSine).setLoopPingPong (-1).id;
 				}
 				if (Analytics.gua != null)
-					Analytics.gua.sendEventHit ("Stats Ver: " + Analytics.gua.appVersion, "Best Score (Daily)", "Best: " + DataScript.highScore + " | Round: " + DataScript.roundCount, 1);
+					Analytics.gua.sendEventHit ("Stats Ver: " + Analytics.gua.appVersion, "Best Score (Daily)", "Best: " + DataScript.dailyBest + " | Round: " + DataScript.roundCount, 1);
 			}
 		}
 

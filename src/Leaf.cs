@@ -553,8 +553,8 @@ public class Leaf : MonoBehaviour
         {
             if (UnityEngine.Random.Range(0, 2) == 0)
                 TweetFromMouth(1.0f, "Hey <b>buddy!</b>", "Nice to\n<b>meet you!</b>");
-
-            TweetFromMouth(1.0f, "Hey <b>buddy!</b>", "Hope you\n<b>like me!</b>");
+            else
+                TweetFromMouth(1.0f, "Hey <b>buddy!</b>", "Hope you\n<b>like me!</b>");
         }
         else
         {
@@ -1070,7 +1070,7 @@ public class Leaf : MonoBehaviour
                     }
                     else if (timeLeft21 > timeLeft11)
                     {
-                        myTransform.localScale = Vector3.Lerp(myTransform.localScale, new Vector3(orgSca.x / 1.2f, orgSca.x / 1.2f, orgSca.z), 3f * DataScript.realDeltaTime);
+                        myTransform.localScale = Vector3.Lerp(myTransform.localScale, new Vector3(orgSca.x / 1.2f, orgSca.y / 1.2f, orgSca.z), 3f * DataScript.realDeltaTime);
                     }
                 }
             }
@@ -1730,7 +1730,6 @@ public class Leaf : MonoBehaviour
     /// </summary>
     public bool Die()
     {
-        rewindOffered = true;
         if (level < 2)
         {
             rewindOffered = true;
@@ -2008,7 +2007,7 @@ public class Leaf : MonoBehaviour
                         {
                             if (log.GetComponent<TextMovement>().type == 1)
                             {
-                                if (log.GetComponent<TMPro.TextMeshPro>().text == "Best Combo!")
+                                if (log.GetComponent<TMPro.TextMeshPro>().text == "<b>Best</b> Combo!")
                                 {
                                     alreadyHasText = true;
                                 }
@@ -2250,7 +2249,7 @@ public class Leaf : MonoBehaviour
                             {
                                 if (log.GetComponent<TextMovement>().type == 1)
                                 {
-                                    if (log.GetComponent<TMPro.TextMeshPro>().text == "Best Combo!")
+                                    if (log.GetComponent<TMPro.TextMeshPro>().text == "<b>Best</b> Combo!")
                                     {
                                         alreadyHasText = true;
                                     }
@@ -2337,7 +2336,7 @@ public class Leaf : MonoBehaviour
                 CreateExplosion(4, thisCircle.transform.position, clsn.gameObject, 1);
                 DataScript.instance.FireEvent("powerUpLong", 1);
                 Sound.instance.PlaySound(20);
-                SetPowerUpBar(11, clsn.gameObject.transform.position);
+                SetPowerUpBar(11, TextPosOnScreen(clsn.gameObject.transform.position));
                 // The power-up lasts 10 s, or 15 s with PowerUpTimeLonger.
                 timeLeft11 = 10f * ((IsAbility(DataScript.Ability.PowerUpTimeLonger)) ? 1.5f : 1f);
                 clsn.gameObject.GetComponent<Circle>().Reset();
@@ -2555,6 +2554,7 @@ public class Leaf : MonoBehaviour
                 Sound.instance.PlaySound(20);
                 SetPowerUpBar(23, TextPosOnScreen(clsn.gameObject.transform.position));
                 timeLeft23 = 10f * ((IsAbility(DataScript.Ability.PowerUpTimeLonger)) ? 1.5f : 1f);
+                SeeAll();
                 clsn.gameObject.GetComponent<Circle>().Reset();
             }
         }
@@ -2637,8 +2637,8 @@ public class Leaf : MonoBehaviour
 
         CheckForLevelUp(scoreGained);
 
-        // Fires "scoreAirborne" only when inWater is true, with the gained amount.
-        if (inWater)
+        // Fires "scoreAirborne" only when out of the water, with the gained amount.
+        if (!inWater)
             DataScript.instance.FireEvent("scoreAirborne", scoreGained);
 
         if (scoreGained > 0)

@@ -34,12 +34,11 @@ public class Mountains : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// amount counts 1/255 steps of the hue cycle. C# % keeps the sign, so a negative amount at hue
-	/// 0 leaves h negative.
+	/// amount counts 1/255 steps of the hue cycle; the hue wraps into 0..1.
 	/// </summary>
 	Color ShiftHue(Color source, int amount) {
 		HSBColor hsb = HSBColor.FromColor(source);
-		hsb.h = (hsb.h + amount/255f) % 1;
+		hsb.h = ((hsb.h + amount/255f) % 1 + 1) % 1;
 		return hsb.ToColor();
 	}
 }

@@ -466,8 +466,8 @@ public class PanelMainMenu : MonoBehaviour {
       LeanTween.value    (info, info.GetComponent <TextMeshProUGUI>().color, DataScript.SetAlpha (info.GetComponent <TextMeshProUGUI>().color, 1F), 0.35F).setOnUpdate ((Color val) => {info.GetComponent <TextMeshProUGUI>().color = val;}).setOnStart (() => {
         info.GetComponent <TextMeshProUGUI>().enabled = true;
       }).setOnComplete (() => {
-        LeanTween.value (info, info.GetComponent <TextMeshProUGUI>().color, DataScript.SetAlpha (info.GetComponent <TextMeshProUGUI>().color, 0.2F), 0.7F).setOnUpdate ((Color val) => {info.GetComponent <TextMeshProUGUI>().color = val;});
-      }).setLoopPingPong (-1);
+        LeanTween.value (info, info.GetComponent <TextMeshProUGUI>().color, DataScript.SetAlpha (info.GetComponent <TextMeshProUGUI>().color, 0.2F), 0.7F).setOnUpdate ((Color val) => {info.GetComponent <TextMeshProUGUI>().color = val;}).setLoopPingPong (-1);
+      });
       menu.GetComponent <CanvasGroup>().interactable = false;
       // The coin panel may not exist, so it is looked up by tag and hidden only when found.
       var coin = GameObject.FindGameObjectWithTag ("PanelCoin");

@@ -178,6 +178,7 @@ public class PanelShopOld : MonoBehaviour
                 images[i].SetActive(false);
             }
         }
+        images[index].SetActive(true);
     }
 
     void DoDrag()

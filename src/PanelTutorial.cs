@@ -42,7 +42,7 @@ public class PanelTutorial : MonoBehaviour {
             }
             showing = true;
             LeanTween.cancel(tweenID);
-            tweenID = LeanTween.value(gameObject, myGroup.alpha, (float)secs, (float)(secs / 2)).setOnUpdate((float val) =>
+            tweenID = LeanTween.value(gameObject, myGroup.alpha, (float)secs, secs / 2f).setOnUpdate((float val) =>
             {
                 myGroup.alpha = val;
             }).setOnComplete(Dismiss).id;

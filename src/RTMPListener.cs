@@ -238,9 +238,9 @@ public class RTMPListener : RealTimeMultiplayerListener
                 DataScript.currentOpponentMovement.die = true;
 
                 int Opscore = 0;
-                // The opponent score text is parsed back to an int. The disconnect marker " " is
-                // not empty, so Int32.Parse would see it here.
-                if (DataScript.opponentScore.text != string.Empty)
+                // The opponent score text is parsed back to an int; the disconnect marker " "
+                // counts as 0.
+                if (DataScript.opponentScore.text != string.Empty && DataScript.opponentScore.text != " ")
                     Opscore = Int32.Parse(DataScript.opponentScore.text);
 
                 // If we have also finished, the result is final and the wreath and win count are

@@ -1,0 +1,7 @@
+using Xunit;
+
+public class BuildTest
+{
+    [Fact]
+    public void Builds() { Assert.True(true); }
+}
