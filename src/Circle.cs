@@ -387,12 +387,12 @@ public class Circle : MonoBehaviour {
 				// it is destroyed with a normal explosion.
 				if (leafScript && leafScript.iced) {
 					if (explode) {
-						leafScript.CreateExplosion (8, myTransform.position - Vector3.up * Time.deltaTime * speed);
+						leafScript.CreateExplosion (8, myTransform.position - Vector3.up * Time.deltaTime * speed, null);
 					}
 					gameObject.GetComponent <Circle> ().Reset ();
 				} else {
 					if (explode) {
-						leafScript.CreateExplosion (7, myTransform.position - Vector3.up * Time.deltaTime * speed);
+						leafScript.CreateExplosion (7, myTransform.position - Vector3.up * Time.deltaTime * speed, null);
 					}
 					LeanTween.cancel (glow);
 					Destroy (gameObject);

@@ -431,7 +431,7 @@ public class MainCamera : MonoBehaviour {
 				DataScript.instance.DisposeMatch();
 			}
 		}
-		else if (RTMPListener.rtmpState == RTMPListener.RTMPState.SearchingForPlayers) {
+		else if (RTMPListener.rtmpState == 1) {
 			DataScript.instance.DisposeMatch();
 			ShowToast("You cancelled the process.");
 		}
