@@ -1,0 +1,72 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// Each test starts the game as the host does, in a fresh data folder, with the game's statics back at their
+/// initial values (Unity starts every run with a fresh domain).
+public abstract class GameTest : IDisposable
+{
+    protected readonly string dataPath;
+
+    protected GameTest()
+    {
+        dataPath = Path.Combine(Path.GetTempPath(), "bird-tests", Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dataPath);
+        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", dataPath);
+        Restart();
+    }
+
+    /// A new run of the game: objects, engine state and statics are reset, the data folder stays.
+    protected void Restart(float seconds = 4f)
+    {
+        Engine.Reset();
+        GooglePlayGames.StandIn.Reset();
+        ResetStatics();
+        UnityEngine.Random.seed = 1;
+        Scenes.Register();
+        Engine.LoadScene(0);
+        Engine.Run(seconds);
+    }
+
+    // The game's statics as their initializers left them, taken once before any test runs.
+    static readonly List<(FieldInfo field, object value)> initialStatics = TakeStatics(typeof(DataScript).Assembly);
+
+    static List<(FieldInfo, object)> TakeStatics(Assembly assembly)
+    {
+        var list = new List<(FieldInfo, object)>();
+        foreach (Type type in assembly.GetTypes().Where(t => !t.IsGenericTypeDefinition))
+        {
+            RuntimeHelpers.RunClassConstructor(type.TypeHandle);
+            foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                if (!field.IsLiteral && !field.IsInitOnly)
+                    list.Add((field, field.GetValue(null)));
+        }
+        return list;
+    }
+
+    // Collections are copied, so what one test adds to a list is not there in the next.
+    static void ResetStatics()
+    {
+        foreach (var (field, value) in initialStatics)
+            field.SetValue(null, value is Array array ? array.Clone()
+                : value is ICollection && value.GetType().IsGenericType ? Activator.CreateInstance(value.GetType(), value) : value);
+    }
+
+    protected static GameObject Find(string name) => GameObject.Find(name);
+
+    protected static string Printed => string.Join("\n", Engine.printed);
+
+    public void Dispose()
+    {
+        Engine.Reset();
+        try { Directory.Delete(dataPath, true); } catch (IOException) { }
+    }
+}
