@@ -30,6 +30,7 @@ public static class Scenes
 		return go;
 	}
 	static GameObject Obj(string name, GameObject parent, string tag = null, params Type[] comps) => Obj(name, parent == null ? null : parent.transform, tag, comps);
+	static GameObject Root(string name, string tag = null, params Type[] comps) => Obj(name, (Transform)null, tag, comps);
 	// A UI element: RectTransform first.
 	static GameObject UI(string name, GameObject parent, string tag = null, params Type[] comps)
 	{
@@ -94,23 +95,23 @@ public static class Scenes
 	static void BuildStart()
 	{
 		roots.Clear();
-		var cam = Obj("Main Camera", (Transform)null, "MainCamera", typeof(Camera), typeof(AudioListener));
+		var cam = Root("Main Camera", "MainCamera", typeof(Camera), typeof(AudioListener));
 		C<Camera>(cam).orthographic = true; C<Camera>(cam).orthographicSize = 10f; C<Camera>(cam).backgroundColor = Color.black;
 		cam.transform.position = new Vector3(0, 12, -10);
 
 		// Data: the save, the bird catalogue, the patterns.
-		var data = Obj("Data", (Transform)null, "DataObject", typeof(DataScript));
+		var data = Root("Data", "DataObject", typeof(DataScript));
 		FillData(C<DataScript>(data));
 
 		// Colour palettes (kept across scenes).
-		var colors = Obj("Color Script", (Transform)null, null, typeof(ColorScript));
+		var colors = Root("Color Script", null, typeof(ColorScript));
 		FillColors(C<ColorScript>(colors));
 		Spr("Gradient Background", (GameObject)null, "Gradient", typeof(GradientBackground));
 		PS("Dust", null).AddComponent<Dust>();
-		Obj("Fyber", (Transform)null, null, typeof(FyberScript));
-		var sound = Obj("Sound", (Transform)null, "AudioSource", typeof(Sound));
+		Root("Fyber", null, typeof(FyberScript));
+		var sound = Root("Sound", "AudioSource", typeof(Sound));
 		for (int i = 0; i < 40; i++) sound.AddComponent<AudioSource>();
-		C<Analytics>(Obj("Analytics", (Transform)null, "Analytics", typeof(Analytics))).appVersion = "1.5.0";
+		C<Analytics>(Root("Analytics", "Analytics", typeof(Analytics))).appVersion = "1.5.0";
 
 		// The splash: ring (LineRenderer), logo, burst and glow; snow kept into the game.
 		var canvas = UI("Splash Canvas", null, null, typeof(Canvas));
@@ -120,7 +121,7 @@ public static class Scenes
 		var explosion = Img("Explosion", canvas); C<Image>(explosion).enabled = false;
 		var glow = Img("Glow", canvas, null, typeof(CanvasGroup));
 		var snow = PS("Snow", null, "ConfettiSnow");
-		var splash = Obj("Leaf360", (Transform)null, "Leaf360", typeof(LineRenderer), typeof(AudioSource), typeof(Leaf360));
+		var splash = Root("Leaf360", "Leaf360", typeof(LineRenderer), typeof(AudioSource), typeof(Leaf360));
 		var l360 = C<Leaf360>(splash);
 		l360.bribeLixLogo = logo; l360.explosion = explosion; l360.glow = glow; l360.snow = snow;
 		l360.lineColor = new Color(1, 0.976f, 0.921f, 1);
@@ -133,7 +134,7 @@ public static class Scenes
 		var list = new (int id, string name, int price, DataScript.Ability ab, string col, string cond)[] {
 			(100, "Sparrow",   0,    DataScript.Ability.BetterManeuver,    "c8a27c", null),
 			(101, "Robin",     0,    DataScript.Ability.ComboWindowLonger, "d9643a", null),
-			(102, "Swallow",   -1,   DataScript.Ability.FlyHigh,           "2f4a8a", "Reach stage 5"),
+			(102, "Swallow",   -1,   DataScript.Ability.FlyHigh,           "2f4a8a", "Reach <b>stage 2</b> (10 points) to unlock.|STAGE 2"),
 			(103, "Canary",    150,  DataScript.Ability.PowerUpMore,       "ffe14d", null),
 			(104, "Finch",     200,  DataScript.Ability.DiveDouble,        "e8b04a", null),
 			(105, "Parakeet",  250,  DataScript.Ability.Faster,            "5fcf6a", null),
@@ -152,8 +153,8 @@ public static class Scenes
 			(118, "Pelican",   1600, DataScript.Ability.PowerUpTimeLonger, "f0f0e8", null),
 			(119, "Puffin",    1800, DataScript.Ability.Shield,            "2b2b2b", null),
 			(120, "Woodpecker",2000, DataScript.Ability.RandomPowerUp,     "c23b22", null),
-			(121, "Dove",      -1,   DataScript.Ability.StageUpBomb,       "f5f5f5", "Rate the game"),
-			(122, "Phoenix",   -1,   DataScript.Ability.TeleportPump,      "ff7b1f", "Reach stage 10"),
+			(121, "Dove",      -1,   DataScript.Ability.StageUpBomb,       "f5f5f5", "<b>Rate</b> the game to unlock.|RATE US"),
+			(122, "Phoenix",   -1,   DataScript.Ability.TeleportPump,      "ff7b1f", "Reach <b>stage 5</b> (150 points) to unlock.|STAGE 5"),
 			(123, "Hawk",      2500, DataScript.Ability.LinkedMovement,    "7a5230", null),
 			(124, "Heron",     3000, DataScript.Ability.TimeWarp,          "9fb3c8", null),
 			(126, "Snowy",     3500, DataScript.Ability.BetterManeuver,    "ffffff", null),
@@ -165,7 +166,8 @@ public static class Scenes
 			var b = new DataScript.Bird();
 			b.id = (sbyte)e.id; b.name = e.name; b.price = e.price; b.ability = e.ab;
 			b.unlocked = e.price == 0;
-			b.conditionStrings = e.cond == null ? new string[0] : new string[] { e.cond };
+			// Condition texts of the birds priced -1: the sentence, then the short label.
+			b.conditionStrings = e.cond == null ? new string[0] : e.cond.Split('|');
 			Color body = Hex(e.col);
 			b.bodyColor = body; b.headColor = body; b.wingColor = Color.Lerp(body, Color.black, 0.2f); b.tailColor = Color.Lerp(body, Color.black, 0.3f);
 			b.beakColor = Col(255, 190, 60); b.legColor = Col(230, 140, 40); b.eyeColor = Color.black;
@@ -175,6 +177,13 @@ public static class Scenes
 			b.sound = new AudioClip();
 			d.birds[i] = b;
 		}
+		// The opponent's bird in a match (a prefab: BeginRTMPMatch clones it).
+		var op = Spr("Opponent", null, null, typeof(OpponentMovement));
+		var parts = new SpriteRenderer[8];
+		string[] names = { "Body", "Head", "Wing", "Tail", "Beak Upper", "Beak Lower", "Legs", "Eye" };
+		for (int i = 0; i < 8; i++) parts[i] = C<SpriteRenderer>(Spr(names[i], op));
+		C<OpponentMovement>(op).parts = parts;
+		d.opponent = Prefab(op);
 		d.giftSprites = Sprites(6);
 		d.offerIcons = Sprites(11);
 		d.patterns = new Pattern[] {
@@ -224,13 +233,13 @@ public static class Scenes
 	{
 		roots.Clear();
 		// Camera first: panels reach it through Camera.main in their Awake.
-		var cam = Obj("Main Camera", (Transform)null, "MainCamera", typeof(Camera), typeof(AudioListener), typeof(AudioSource), typeof(Blur), typeof(BlurEffect), typeof(MainCamera));
+		var cam = Root("Main Camera", "MainCamera", typeof(Camera), typeof(AudioListener), typeof(AudioSource), typeof(Blur), typeof(BlurEffect), typeof(MainCamera));
 		C<Camera>(cam).orthographic = true; C<Camera>(cam).orthographicSize = 5f;
 		cam.transform.position = new Vector3(0, 12, -10);
 		var mc = C<MainCamera>(cam);
 		var canvas = UI("Canvas", null, "Canvas", typeof(Canvas), typeof(GraphicRaycaster));
-		var eventSystem = Obj("EventSystem", (Transform)null, null, typeof(EventSystem));
-		var particleFx = Obj("Particle Effects", (Transform)null);
+		var eventSystem = Root("EventSystem", null, typeof(EventSystem));
+		var particleFx = Root("Particle Effects");
 		var particleCam = Off(Obj("Particle Camera", cam, null, typeof(Camera)));
 		var sunRays = Spr("Sun Rays", null);
 		var cloudScreen = At(Spr("Cloud Screen", cam), 0, 19, 2);
@@ -245,22 +254,22 @@ public static class Scenes
 		var circleOfDeath = Off(At(Spr("Circle Of Death", null, null, typeof(CircleOfDeath)), 0, 8, 1));
 		var leaves = PS("Leaves", null);
 		var sun = Spr("Sun", null, "Sun", typeof(Sun)); C<Sun>(sun).sunSprite = new Sprite(); C<Sun>(sun).moonSprite = new Sprite();
-		var stars = Obj("Stars", (Transform)null, "Stars", typeof(Stars));
+		var stars = Root("Stars", "Stars", typeof(Stars));
 		for (int i = 0; i < 5; i++) At(Spr("Star " + i, stars), -6 + i * 3, 7 + (i % 2), 5);
-		var rainbow = Obj("Rainbow", (Transform)null, "Rainbow"); Spr("Rainbow Arc", rainbow); Spr("Rainbow Arc 2", rainbow);
-		var mountains = Obj("Mountains", (Transform)null, null, typeof(Mountains));
+		var rainbow = Root("Rainbow", "Rainbow"); Spr("Rainbow Arc", rainbow); Spr("Rainbow Arc 2", rainbow);
+		var mountains = Root("Mountains", null, typeof(Mountains));
 		var mountainRows = new GameObject[3]; var snowyTops = new GameObject[3];
 		for (int i = 0; i < 3; i++) { mountainRows[i] = At(Spr("Mountain Row " + i, mountains), 0, -2f + i * 0.5f, 2 + i); snowyTops[i] = Off(Spr("Snowy Top " + i, mountainRows[i])); }
 		C<Mountains>(mountains).mountains = mountainRows; C<Mountains>(mountains).snowyTops = snowyTops;
-		var trees = Obj("Trees", (Transform)null, null, typeof(Trees));
+		var trees = Root("Trees", null, typeof(Trees));
 		var treeRows = new GameObject[3];
 		for (int i = 0; i < 3; i++) { treeRows[i] = Obj("Tree Row " + i, trees); At(Spr("Tree", treeRows[i], null, typeof(BoxCollider2D)), -5 + i * 5, -3.6f, 1); At(Spr("Trunk", treeRows[i]), -5 + i * 5, -4.2f, 1); }
-		var grass = Obj("Grass", (Transform)null, null, typeof(Grass));
+		var grass = Root("Grass", null, typeof(Grass));
 		for (int i = 0; i < 4; i++) At(Spr(i == 2 ? "Tulip" : "Blade", grass), -6 + i * 4, -4.2f);
 		Spr("Flower", Child(grass, 2));
 		At(Spr("Rock", null, "Rock", typeof(BoxCollider2D)), 3, -4.6f);
 		for (int i = 0; i < 3; i++) Scale(At(Spr("Cloud " + i, null, "Cloud", typeof(Cloud)), -4 + i * 5, 3 + i, 3), 1 + i * 0.3f);
-		for (int i = 0; i < 2; i++) { var m = At(Obj("Mist " + i, (Transform)null, "Mist", typeof(Mist)), 0, -3.5f + i * 0.5f, 1); C<Mist>(m).index = (sbyte)i; Spr("Mist A", m); Spr("Mist B", m); }
+		for (int i = 0; i < 2; i++) { var m = At(Root("Mist " + i, "Mist", typeof(Mist)), 0, -3.5f + i * 0.5f, 1); C<Mist>(m).index = (sbyte)i; Spr("Mist A", m); Spr("Mist B", m); }
 		var fishes = new GameObject[3];
 		for (int i = 0; i < 3; i++) fishes[i] = At(Spr("Fish " + i, null, "Fish", typeof(Fish)), 4 + i * 3, -6 - i * 0.5f);
 		for (int i = 0; i < 2; i++) At(Spr("Background Bird " + i, null, "BackgroundBird", typeof(BackgroundBird)), -3 + i * 6, 6, 4);
@@ -268,13 +277,20 @@ public static class Scenes
 		var feathers = PS("Feathers", null); var inWaterBubbles = PS("In Water Bubbles", null);
 		var splashPS = PS("Water Splash", particleFx, "WaterSplash");
 		PS("Circle Particles", particleFx, "CircleParticles");
+		PS("Best Score Confetti", particleFx, "BestScoreConfetti"); PS("Confetti", particleFx, "ConfettiSnow");
 
-		// Tutorial objects (the first round): directive, tutorial text, touch hint.
-		var directive = At(Tmp("Directive", null, "Catch <color=#fff06e><b>this circle.</b></color>", "Directive"), 0, 2);
-		Spr("Directive Underline", directive);
-		var tutorialText = Tmp("Tutorial Text", null, "", "TutorialText", typeof(TutorialText));
-		C<TutorialText>(tutorialText).text = C<TextMeshPro>(tutorialText);
-		Obj("Touch", (Transform)null, "Touch");
+		// Tutorial objects, on the first round only (the game destroys them when it ends): directive,
+		// tutorial text, touch hint, the dark overlay the main menu removes.
+		GameObject directive = null;
+		if (DataScript.firstTimePlaying)
+		{
+			directive = At(Tmp("Directive", null, "Catch <color=#fff06e><b>this circle.</b></color>", "Directive"), 0, 2);
+			Spr("Directive Underline", directive);
+			var tutorialText = Tmp("Tutorial Text", null, "", "TutorialText", typeof(TutorialText));
+			C<TutorialText>(tutorialText).text = C<TextMeshPro>(tutorialText);
+			Spr("Touch", null, "Touch");
+			Root("Tutorial Black", "Tutorial Black");
+		}
 
 		// ---- prefabs (templates cloned by Instantiate)
 		var circle = CirclePrefab("Circle", 0, Col(255, 240, 110));
@@ -287,15 +303,15 @@ public static class Scenes
 		var bigExplosionP = Prefab(Spr("Big Explosion", null, "BigExplosion", typeof(CircleCollider2D)));
 		var circleParticlesP = Prefab(PS("Circle Particles", null, "CircleParticles"));
 		var splashP = Prefab(PS("Water Splash", null, "WaterSplash"));
-		var tutorialSpeech = Obj("Tutorial Speech Bubble", (Transform)null, null, typeof(TutorialSpeech));
+		var tutorialSpeech = Root("Tutorial Speech Bubble", null, typeof(TutorialSpeech));
 		C<TutorialSpeech>(tutorialSpeech).text = C<TextMeshPro>(Tmp("Text", tutorialSpeech));
 		C<TutorialSpeech>(tutorialSpeech).lines = new[] { "Hi! I'm your <b>bird.</b>", "Touch the <b>sides</b> to steer me.", "Let's catch some <b>circles!</b>" };
 		Prefab(tutorialSpeech);
 
 		// ---- the bird (inactive until a round starts)
-		var leaf = Obj("Leaf", (Transform)null, "Leaf", typeof(Rigidbody2D), typeof(SpriteRenderer), typeof(AudioSource), typeof(AudioSource), typeof(AudioSource), typeof(AudioSource), typeof(Leaf));
+		var leaf = Root("Leaf", "Leaf", typeof(Rigidbody2D), typeof(SpriteRenderer), typeof(AudioSource), typeof(AudioSource), typeof(AudioSource), typeof(AudioSource), typeof(Leaf));
 		var L = C<Leaf>(leaf);
-		var body = Spr("Body", leaf, null, typeof(Animator), typeof(PolygonCollider2D), typeof(TriggerRelay));
+		var body = Spr("Body", leaf, null, typeof(Animator), typeof(PolygonCollider2D));
 		L.myHeadJoint = Obj("Head Joint", body); L.myWingJoint = Obj("Wing Joint", body); L.myTailJoint = Obj("Tail Joint", body); L.myLegJoint = Obj("Leg Joint", body);
 		L.myBody = body; L.myHead = Spr("Head", L.myHeadJoint); L.myWing = Spr("Wing", L.myWingJoint); L.myTail = Spr("Tail", L.myTailJoint); L.myLegs = Spr("Legs", L.myLegJoint);
 		L.myEye = Spr("Eye", L.myHead); L.myBeakUpper = Spr("Beak Upper", L.myHead); L.myBeakLower = Spr("Beak Lower", L.myHead);
@@ -310,7 +326,7 @@ public static class Scenes
 		L.bubbles = Off(PS("Bubbles", leaf)); L.slowEffect = UI("Slow Effect", canvas, null, typeof(Canvas), typeof(CanvasGroup), typeof(Image)); C<Canvas>(L.slowEffect).enabled = false;
 		L.windEffectUp = Spr("Wind Up", leaf); L.windEffectDown = Spr("Wind Down", leaf);
 		L.waterDrops = new GameObject[4]; for (int i = 0; i < 4; i++) L.waterDrops[i] = Spr("Water Drop " + i, particleFx);
-		var speech = Obj("Speech Bubble", (Transform)null, null, typeof(SpeechBubble));
+		var speech = Root("Speech Bubble", null, typeof(SpeechBubble));
 		C<SpeechBubble>(speech).text = C<TextMeshPro>(Tmp("Speech Text", speech)); Spr("Speech Arrow", speech);
 		L.speechBubble = speech; L.tutorialSpeechBubble = tutorialSpeech; L.plusText = plusText; L.directive = directive;
 		L.mountainRows = mountainRows; L.treeRows = treeRows; L.fishes = fishes; L.treeSounds = Clips(2); L.rockSound = new AudioClip(); L.christmasBellSound = new AudioClip();
@@ -323,15 +339,15 @@ public static class Scenes
 		L.doubleCircleInstance = CirclePrefab("Double Circle", 3, Col(255, 200, 80));
 		L.redGuidedCircleInstance = CirclePrefab("Red Guided Circle", 4, Col(255, 75, 75));
 		L.blackCircleInstance = CirclePrefab("Black Circle", 5, Col(40, 40, 40));
-		L.goldCircleInstance = CirclePrefab("Gold Circle", 10, Col(255, 215, 0));
+		L.goldCircleInstance = CirclePrefab("Gold Circle", 2, Col(255, 215, 0));
 		L.longCircleInstance = CirclePrefab("Long Circle", 11, Col(140, 230, 140));
-		L.shortCircleInstance = CirclePrefab("Short Circle", 6, Col(230, 140, 140));
+		L.shortCircleInstance = CirclePrefab("Short Circle", 21, Col(230, 140, 140));
 		L.slowCircleInstance = CirclePrefab("Slow Circle", 12, Col(140, 200, 255));
-		L.fastCircleInstance = CirclePrefab("Fast Circle", 7, Col(255, 160, 60));
+		L.fastCircleInstance = CirclePrefab("Fast Circle", 22, Col(255, 160, 60));
 		L.magnetCircleInstance = CirclePrefab("Magnet Circle", 13, Col(200, 120, 255));
 		L.multiplyCircleInstance = CirclePrefab("Multiply Circle", 14, Col(255, 120, 200));
 		L.bombCircleInstance = CirclePrefab("Bomb Circle", 15, Col(60, 60, 60));
-		L.windCircleInstance = CirclePrefab("Wind Circle", 8, Col(220, 240, 255));
+		L.windCircleInstance = CirclePrefab("Wind Circle", 23, Col(220, 240, 255));
 		L.iceCircleInstance = CirclePrefab("Ice Circle", 16, Col(180, 230, 255));
 		L.pointCircleInstance = CirclePrefab("Point Circle", 17, Col(255, 250, 200));
 		L.shieldCircleInstance = CirclePrefab("Shield Circle", 18, Col(120, 255, 200));
@@ -356,7 +372,7 @@ public static class Scenes
 		var rate = BuildPanelRate(canvas);
 		var shop = BuildPanelShop(canvas, leaf, earn);
 		AnimParts(Btn("Button Shop", C<PanelMainMenu>(mainMenu).menu, () => { C<PanelMainMenu>(mainMenu).SetStatus(false); C<PanelShop>(shop).SetStatus(true); }, null, typeof(ButtonAnimate)));
-		var about = Panel("Panel About", canvas, typeof(PanelAbout));
+		var about = Panel("Panel About", canvas, typeof(PanelAbout)); Img("Background", about, "ColoredBackground");
 		C<PanelAbout>(about).aboutText = Txt("About Text", about, "A paper bird over the water.");
 		CreditButton("Button Credits Facebook", about, 0); CreditButton("Button Credits Twitter", about, 1); CreditButton("Button Credits Apps", about, 2); CreditButton("Button Credits Support", about, 3);
 		Btn("Button About Back", about, () => { C<PanelAbout>(about).SetStatus(false); C<PanelMainMenu>(mainMenu).SetStatus(true); });
@@ -366,11 +382,13 @@ public static class Scenes
 		C<PanelTutorial>(tutorial).myScreen = Img("Phone Screen", tutorial); C<Canvas>(tutorial).enabled = false;
 		var announcement = Panel("Panel Announcement", canvas, typeof(PanelAnnouncement));
 		Txt("Announcement Text", announcement, "What's new: bird specialties, Timer and Hazard modes.");
-		Btn("Button Announcement OK", announcement, () => { C<PanelAnnouncement>(announcement).SetStatus(false); C<PanelMainMenu>(mainMenu).SetStatus(true); });
+		var annOk = Btn("Button Announcement OK", announcement, () => { C<PanelAnnouncement>(announcement).SetStatus(false); C<PanelMainMenu>(mainMenu).SetStatus(true); }, null, typeof(ButtonSkip));
+		var skip = C<ButtonSkip>(annOk); skip.tweenSprite = true; skip.buttonBackground = Img("Background", annOk); skip.buttonText = Txt("Label", annOk, "OK");
 		var donation = BuildPanelDonation(canvas, mainMenu);
 		var rewind = Panel("Panel Rewind", canvas, typeof(PanelRewind));
 		C<PanelRewind>(rewind).timer = Img("Rewind Timer", rewind); C<PanelRewind>(rewind).ground = ground;
 		Btn("Button Rewind", rewind, () => DataScript.instance.ShowAd("Rewind"));
+		Btn("Button Rewind No", rewind, () => C<PanelRewind>(rewind).SetStatus(false));
 		L.panelRewind = rewind;
 		BuildPanelCoin(canvas, earn);
 		BuildMultiplayerUI(canvas);
@@ -391,9 +409,16 @@ public static class Scenes
 		for (int i = 0; i < paints.Length; i++) { string c = paints[i]; var pb = Btn("Button Paint " + c, old, () => po.SetColor(c)); po.images[i] = Img("Selected", pb); }
 		Btn("Button Paint Shop Back", old, () => { po.SetUIStatus(false); C<PanelMainMenu>(mainMenu).SetStatus(true); });
 		AnimParts(Btn("Button Paint Shop", extras, () => { C<PanelMainMenu>(mainMenu).SetStatus(false); po.SetUIStatus(true); }, null, typeof(ButtonAnimate)));
-		var share = Obj("ShareCamera", (Transform)null, null, typeof(Camera), typeof(ShareCamera));
+		var share = Root("ShareCamera", null, typeof(Camera), typeof(ShareCamera));
 		C<ShareCamera>(share).buttonShare = C<ButtonShare>(FindIn(inGame, "Button Share"));
 		var polaroid = UI("Share Image", canvas, "ShareImage", typeof(Canvas), typeof(GraphicRaycaster), typeof(RawImage));
+
+		// ---- references across panels
+		C<ButtonRestart>(FindIn(inGame, "Button Restart")).panelMainMenu = mainMenu;
+		skip.panelPauseObj = pause;
+		foreach (var name in new[] { "Offer Banner 1", "Offer Banner 2", "Offer Banner Trial", "Offer Banner Basic", "Offer Banner Double" })
+			foreach (var bb in new[] { "Button Bonus", "Button Bonus 2", "Button Bonus 3" })
+			{ var b = FindIn(FindIn(inGame, name), bb); if (b != null) C<ButtonBonus>(b).shareButton = C<PanelInGame>(inGame).shareButton; }
 
 		// ---- camera references
 		mc.myCanvas = canvas; mc.myEventSystem = eventSystem; mc.sunRays = sunRays; mc.particleCam = particleCam; mc.cloudScreen = cloudScreen;
@@ -404,7 +429,7 @@ public static class Scenes
 		DataScript.instance.shareCamera = share;
 		Wake();
 		// Panels that start hidden (their canvases off until SetStatus shows them).
-		foreach (var p in new[] { pause, rate, shop, about, gift, daily, earn, announcement, donation, rewind, toast, rankToast, polaroid, old })
+		foreach (var p in new[] { pause, rate, shop, about, gift, daily, earn, announcement, donation, rewind, toast, rankToast, polaroid, old, mainMenu, inGame, C<PanelInGame>(inGame).gameOverPanel, extras, FindIn(canvas, "GPGS Panel"), FindIn(canvas, "Panel Chat") })
 			C<Canvas>(p).enabled = false;
 		Off(share);
 	}
@@ -460,7 +485,7 @@ public static class Scenes
 		var b = Btn(name, parent, null, null, typeof(ButtonCoin)); var c = C<ButtonCoin>(b);
 		c.panelEarnBonus = earn; c.panelInGameCoinButton = inGame; c.scaleFrom = 0.65f; c.scaleTo = 0.7f;
 		c.buttonBackground = Img("Background", b); c.buttonImage = Txt("Label", b, "+"); c.buttonExtraImage = Img("Extra", b); c.buttonExtraImage2 = Img("Extra 2", b);
-		c.coinText = Txt("Coin Text", b, "0", "CoinText"); c.coinImage = Img("Coin Image", b, "CoinImage"); c.coinEarnedText = Txt("Coin Earned Text", b, "");
+		c.coinText = Txt("Coin Text", b, "0", "CoinText"); c.coinImage = Img("Coin Image", b, "CoinImage"); c.coinEarnedText = Txt("Coin Earned Text", b, "", "CoinEarnedText");
 		var badge = Off(Img("Double Coin Badge", b)); c.doubleCoinTimerText = Txt("Double Coin Timer", badge, "");
 		c.rays = Img("Rays", b, null, typeof(Canvas), typeof(CanvasGroup)); c.coinParticles = Off(PS("Coin Particles", b));
 		c.bubble = Off(Img("Coin Bubble", b, "PromotionBubble")); Txt("Bubble Text", c.bubble, "Earn <b>coins!</b>");
@@ -486,6 +511,7 @@ public static class Scenes
 		s.scoreText = Txt("Score Text", p, "", "ScoreText");
 		var timer = Txt("Timer Text", p, "", "TimerText"); C<TextMeshProUGUI>(timer).enabled = false;
 		L.scoreText = s.scoreText; L.timerText = timer; L.myScore = Txt("My Score", p, "");
+		Txt("Opponent Score", p, "", "OpponentScore");
 		s.gameOverPanel = Panel("Game Over Panel", p, null);
 		var go = s.gameOverPanel;
 		s.gameOverText = Txt("Game Over", go, "GAME OVER");
@@ -552,14 +578,15 @@ public static class Scenes
 		var p = Panel("Panel Main Menu", canvas, typeof(PanelMainMenu), "PanelMainMenu"); var m = C<PanelMainMenu>(p);
 		m.logo = Img("Logo", p);
 		m.logoText = UI("Logo Text", m.logo, null, typeof(AudioSource), typeof(OpenUpScript)); C<OpenUpScript>(m.logoText).pops = Clips(4);
-		string title = "PAPERWINGS";
+		string title = "CIRCLECATCHER";
 		for (int i = 0; i < title.Length; i++) { var ch = Txt("Char " + title[i], m.logoText, title.Substring(i, 1), null, typeof(CharButton)); var cb = C<CharButton>(ch); cb.index = (sbyte)i; cb.popIndex = (sbyte)(i % 4); cb.pitchIndex = 1 + i * 0.05f; }
 		m.menu = UI("Menu", p, null, typeof(CanvasGroup));
 		m.info = Txt("Info", p, "", "Info", typeof(Info));
+		Img("Glow", p, "Glow"); Img("Glow Back", p, "Glow");
 		m.backButton = Off(Btn("Button Back Menu", p, () => m.SetSinglePlayerMenu(false), null, typeof(CanvasGroup)));
 		m.coinIndicator = CoinButton("Button Coin Menu", p, earn, false);
 		m.birdBubble = Off(Img("Bird Bubble", p, "PromotionBubble")); Txt("Bubble Text", m.birdBubble, "New <b>birds!</b>");
-		m.gpgsBubble = Off(Img("GPGS Bubble", p, "PromotionBubble")); Txt("Bubble Text", m.gpgsBubble, "");
+		m.gpgsBubble = Off(Img("GPGS Bubble", p, "PromotionBubble")); Txt("Bubble Text", m.gpgsBubble, "", "ColoredText");
 		m.donationBubble = Off(Img("Donation Bubble", p, "PromotionBubble")); Txt("Bubble Text", m.donationBubble, "Help <b>birds!</b>");
 		m.mainMenuBird = UI("Main Menu Bird", p);
 		var mbBody = UI("Main Menu Bird Body", m.mainMenuBird, null, typeof(Image), typeof(Animator), typeof(AudioSource), typeof(BirdSound), typeof(MainMenuBird));
@@ -647,8 +674,8 @@ public static class Scenes
 		var p = Panel("Panel Rate", canvas, typeof(PanelRateGame)); var s = C<PanelRateGame>(p);
 		Img("Rate Tint", p);
 		s.rateText = Txt("Rate Text", p, "Do you like the game?");
-		var yes = Btn("Button Rate Yes", p, () => s.OnClickYes()); s.rateButtonText = Txt("Label", yes, "YES");
-		var no = Btn("Button Rate No", p, () => s.OnClickNo()); s.noButtonText = Txt("Label", no, "NO");
+		var yes = Btn("Button Rate Yes", p, () => s.OnClickYes(), "TintedButton"); s.rateButtonText = Txt("Label", yes, "YES");
+		var no = Btn("Button Rate No", p, () => s.OnClickNo(), "TintedButton"); s.noButtonText = Txt("Label", no, "NO");
 		s.bonusTag = Img("Bonus Tag", p); s.reviewBird = UI("Review Bird", p, null, typeof(Image), typeof(Animator), typeof(MainMenuBird));
 		C<MainMenuBird>(s.reviewBird).hair = PS("Hair", s.reviewBird);
 		s.reviewBubble = Off(Img("Review Bubble", p));
@@ -686,7 +713,7 @@ public static class Scenes
 	static GameObject BuildPanelGift(GameObject canvas, GameObject mainMenu)
 	{
 		var p = Panel("Panel Gift", canvas, typeof(PanelGift)); var s = C<PanelGift>(p);
-		var box = s.giftBox = Off(Obj("Gift Box", (Transform)null));
+		var box = s.giftBox = Off(Root("Gift Box"));
 		var g = Spr("Gift", box, null, typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(GiftBox)); var gb = C<GiftBox>(g);
 		gb.giftSprite = Spr("Gift Sprite", box); gb.giftRays = Obj("Gift Rays", box);
 		for (int i = 0; i < 6; i++) Spr("Ray " + i, gb.giftRays);
@@ -760,6 +787,7 @@ public static class Scenes
 		foreach (var av in new[] { myAvatar, opAvatar })
 		{
 			var a = C<Avatar>(av);
+			C<Image>(Img("Wreath", av, "Wreath")).enabled = false;
 			a.disconnectedTag = Off(Img("Disconnected Tag", av)); a.rematchTag = Off(Img("Rematch Tag", av)); Img("Rematch Tag Image", a.rematchTag);
 		}
 		var chat = Panel("Panel Chat", canvas, typeof(PanelChat)); var pc = C<PanelChat>(chat);
@@ -770,18 +798,9 @@ public static class Scenes
 		string[] chats = { "Hi!", "Good luck!", "Nice!", "Rematch?" };
 		for (int i = 0; i < chats.Length; i++) { int k = i; Btn("Button Chat " + i, chat, () => pc.SendChatMessage(k)); }
 		Btn("Button Chat", canvas, () => pc.SwitchState());
-		var prof = UI("Opponent Profile", canvas, null, typeof(CanvasGroup), typeof(OpponentProfile));
+		var prof = UI("Opponent Profile", canvas, null, typeof(CanvasGroup), typeof(Image), typeof(Button), typeof(OpponentProfile));
+		C<Button>(prof).onClick.AddListener(() => C<OpponentProfile>(prof).ShowStats());
 		C<OpponentProfile>(prof).opponentStats = Txt("Opponent Stats", prof, "");
 		Btn("Button Rematch", canvas, () => C<ButtonRematch>(GameObject.Find("Button Rematch")).Rematch(), null, typeof(ButtonRematch));
 	}
-}
-
-// Unity also sends a child collider's trigger messages to the object of its Rigidbody2D (the bird's
-// root); the engine stand-in sends them to the collider's own object only, so the bird's body
-// passes them on to the Leaf on its parent.
-public class TriggerRelay : MonoBehaviour
-{
-	void OnTriggerEnter2D(Collider2D other) { transform.parent.gameObject.SendMessage("OnTriggerEnter2D", other); }
-	void OnTriggerStay2D(Collider2D other) { transform.parent.gameObject.SendMessage("OnTriggerStay2D", other); }
-	void OnTriggerExit2D(Collider2D other) { transform.parent.gameObject.SendMessage("OnTriggerExit2D", other); }
 }

@@ -123,8 +123,16 @@ namespace UnityEngine
         static void Send((Collider2D a, Collider2D b) p, string message)
         {
             if (!p.a || !p.b || !p.a.enabled || !p.b.enabled) return;   // changed by an earlier message of this step
-            Engine.SendAll(p.a.gameObject, message, p.b, true);
-            if (p.a && p.b) Engine.SendAll(p.b.gameObject, message, p.a, true);
+            SendTo(p.a, message, p.b);
+            if (p.a && p.b) SendTo(p.b, message, p.a);
+        }
+        // To the collider's object and, as in Unity, to the object of the Rigidbody2D it is attached to (a parent).
+        static void SendTo(Collider2D c, string message, Collider2D other)
+        {
+            Engine.SendAll(c.gameObject, message, other, true);
+            if (c.GetComponent<Rigidbody2D>() != null) return;
+            for (Transform t = c.transform.parent; t != null; t = t.parent)
+                if (t.GetComponent<Rigidbody2D>() != null) { if (c && other) Engine.SendAll(t.gameObject, message, other, true); return; }
         }
 
         static bool Overlap(Collider2D a, Collider2D b)
