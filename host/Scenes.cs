@@ -429,7 +429,7 @@ public static class Scenes
 		DataScript.instance.shareCamera = share;
 		Wake();
 		// Panels that start hidden (their canvases off until SetStatus shows them).
-		foreach (var p in new[] { pause, rate, shop, about, gift, daily, earn, announcement, donation, rewind, toast, rankToast, polaroid, old, mainMenu, inGame, C<PanelInGame>(inGame).gameOverPanel, extras, FindIn(canvas, "GPGS Panel"), FindIn(canvas, "Panel Chat") })
+		foreach (var p in new[] { pause, rate, shop, about, gift, daily, earn, announcement, donation, rewind, toast, rankToast, polaroid, old, mainMenu, inGame, C<PanelInGame>(inGame).gameOverPanel, extras, FindIn(canvas, "GPGS Panel") })
 			C<Canvas>(p).enabled = false;
 		Off(share);
 	}
@@ -541,6 +541,8 @@ public static class Scenes
 		C<OfferBanner>(s.offerBanner1).otherBanner = s.offerBanner2; C<OfferBanner>(s.offerBanner2).otherBanner = s.offerBanner1;
 		C<OfferBanner>(s.offerBannerBasic).type = 8; C<OfferBanner>(s.offerBannerDouble).type = 10; C<OfferBanner>(s.offerBannerTrial).type = 7;
 		C<ButtonBonus>(C<OfferBanner>(s.offerBannerBasic).button1).bonusIndex = 8; C<ButtonBonus>(C<OfferBanner>(s.offerBannerDouble).button1).bonusIndex = 10;
+		// The basic banner's price label and icon are its button's own (ButtonBonus 8 reads "UNLOCK"/"SELECT" from its label).
+		var basicButton = C<ButtonBonus>(C<OfferBanner>(s.offerBannerBasic).button1); C<OfferBanner>(s.offerBannerBasic).textPrice = basicButton.text; C<OfferBanner>(s.offerBannerBasic).offerIcon = basicButton.coinImage;
 		// Rank toast, tutorial text sit on the canvas; the rewind offer is found through the Leaf.
 		C<CanvasGroup>(go).alpha = 0;
 		return p;
@@ -591,6 +593,9 @@ public static class Scenes
 		m.mainMenuBird = UI("Main Menu Bird", p);
 		var mbBody = UI("Main Menu Bird Body", m.mainMenuBird, null, typeof(Image), typeof(Animator), typeof(AudioSource), typeof(BirdSound), typeof(MainMenuBird));
 		C<MainMenuBird>(mbBody).hair = PS("Hair", mbBody);
+		// Its animator: landing and flapping end on the title perch (where a tap flaps again).
+		C<Animator>(mbBody).exits["LandOnTitle"] = new KeyValuePair<string, float>("IdleOnTitle", 1f);
+		C<Animator>(mbBody).exits["FlapOnTitle"] = new KeyValuePair<string, float>("IdleOnTitle", 0.5f);
 		Btn("Button Main Menu Bird", m.mainMenuBird, () => m.MainMenuBirdFlap());
 		m.mainMenuBirdBody = mbBody; m.mainMenuBirdHead = Img("Head", mbBody); m.mainMenuBirdWing = Img("Wing", mbBody); m.mainMenuBirdTail = Img("Tail", mbBody);
 		m.mainMenuBirdLegs = Img("Legs", mbBody); m.mainMenuBirdEye = Img("Eye", mbBody); m.mainMenuBirdBeakUpper = Img("Beak Upper", mbBody); m.mainMenuBirdBeakLower = Img("Beak Lower", mbBody);
@@ -760,7 +765,8 @@ public static class Scenes
 		s.donationBird = Bird("Donation Bird 1"); s.donationBird2 = Bird("Donation Bird 2"); s.donationBird3 = Bird("Donation Bird 3");
 		s.donationBubble = Off(Img("Donation Bubble", p));
 		s.soundFinch = new AudioClip(); s.soundMacaw = new AudioClip(); s.soundParakeet = new AudioClip();
-		Txt("Donation Text", p, "Help the birds: <link=\"abc\">ABC</link> <link=\"charity\">Charity Navigator</link>", null, typeof(DonationText));
+		// DonationText opens the link of 25 characters (American Bird Conservancy).
+		C<RectTransform>(Txt("Donation Text", p, "Help the birds: <link=\"abc\">American Bird Conservancy</link> <link=\"charity\">Charity Navigator</link>", null, typeof(DonationText))).sizeDelta = new Vector2(600, 200);
 		s.buttonShare = Btn("Button Donation Share", p, () => C<DonationText>(GameObject.Find("Donation Text")).Share());
 		Btn("Button Donate", p, () => C<DonationText>(GameObject.Find("Donation Text")).Donate());
 		Btn("Button Donation Back", p, () => Camera.main.GetComponent<MainCamera>().HitBackButton());
@@ -797,7 +803,8 @@ public static class Scenes
 		ocb.chatMessage = Txt("Chat Message", opBubble, ""); ocb.avatar = opAvatar;
 		string[] chats = { "Hi!", "Good luck!", "Nice!", "Rematch?" };
 		for (int i = 0; i < chats.Length; i++) { int k = i; Btn("Button Chat " + i, chat, () => pc.SendChatMessage(k)); }
-		Btn("Button Chat", canvas, () => pc.SwitchState());
+		// The chat panel switches itself off once folded; its button switches it on again first.
+		Btn("Button Chat", canvas, () => { chat.SetActive(true); pc.SwitchState(); });
 		var prof = UI("Opponent Profile", canvas, null, typeof(CanvasGroup), typeof(Image), typeof(Button), typeof(OpponentProfile));
 		C<Button>(prof).onClick.AddListener(() => C<OpponentProfile>(prof).ShowStats());
 		C<OpponentProfile>(prof).opponentStats = Txt("Opponent Stats", prof, "");

@@ -196,7 +196,7 @@ public class Circle : MonoBehaviour {
 		// avoid) instead of pooling it.
 		if (firstCircle) {
 			firstCircleType++;
-			if (firstCircleType <= 2) {
+			if (firstCircleType <= 3) {
 				if (!leaf) {
 					leaf = GameObject.FindGameObjectWithTag ("Leaf");
 				}

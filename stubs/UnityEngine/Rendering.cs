@@ -106,11 +106,18 @@ namespace UnityEngine
     public class Animator : Behaviour
     {
         internal string state = "";
+        float entered;
+        /// <summary>Stand-in API (host): the controller's exit transitions, state -> (next state, seconds before it leaves).</summary>
+        public Dictionary<string, KeyValuePair<string, float>> exits = new Dictionary<string, KeyValuePair<string, float>>();
         public float speed { get; set; } = 1f;
-        public void Play(string stateName) { state = stateName; }
-        public void Play(string stateName, int layer, float normalizedTime) { state = stateName; }
-        public void CrossFade(string stateName, float transitionDuration) { state = stateName; }
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(state); }
+        public void Play(string stateName) { state = stateName; entered = Time.time; }
+        public void Play(string stateName, int layer, float normalizedTime) { Play(stateName); }
+        public void CrossFade(string stateName, float transitionDuration) { Play(stateName); }
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
+        {
+            for (int i = 0; i < 8 && exits.TryGetValue(state, out var exit) && Time.time - entered >= exit.Value; i++) { entered += exit.Value; state = exit.Key; }
+            return new AnimatorStateInfo(state);
+        }
     }
 
     public struct AnimatorStateInfo
