@@ -233,6 +233,13 @@ public class SceneryTests : GameTest
         float after = Camera.main.transform.position.x;
         Assert.True(held > 3f, "held " + held);
         Assert.True(after < held && after > 2f, "after " + after);
+
+        // Two fingers moving apart zoom in, to 0.6 at the least; let go, the view settles back to 0.85.
+        Input.Hold(new Vector2(800, 300)); Input.Hold(new Vector2(1100, 300), 1); Engine.Run(0.1f);
+        Input.Hold(new Vector2(200, 300)); Input.Hold(new Vector2(1700, 300), 1); Engine.Run(2);
+        Assert.InRange(Camera.main.orthographicSize, 0.6f, 0.7f);
+        Input.Release(); Input.Release(1); Engine.Run(2);
+        Assert.InRange(Camera.main.orthographicSize, 0.84f, 0.9f);
         Assert.DoesNotContain("Exception", Printed);
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in of the Unity engine: Input (one touch, mouse position, keys, acceleration), fed by the host and tests.
+// Stand-in of the Unity engine: Input (two touches, mouse position, keys, acceleration), fed by the host and tests.
 using System;
 using System.Collections.Generic;
 
@@ -6,30 +6,30 @@ namespace UnityEngine
 {
     public class Input
     {
-        static bool holdWanted, touching, tapPending;
-        static Vector2 wanted, current;
-        static Touch touch;
-        static int count;
+        // Two fingers at most (the old paint shop pinches); finger 0 is also the mouse.
+        static readonly bool[] holdWanted = new bool[2], touching = new bool[2], tapPending = new bool[2];
+        static readonly Vector2[] wanted = new Vector2[2], current = new Vector2[2];
+        static readonly List<Touch> touches = new List<Touch>();
         static readonly HashSet<KeyCode> keysNext = new HashSet<KeyCode>(), keysNow = new HashSet<KeyCode>();
 
         public static Vector3 acceleration { get; set; }
-        public static int touchCount { get { return count; } }
-        public static Vector3 mousePosition { get { return new Vector3(current.x, current.y, 0f); } }
+        public static int touchCount { get { return touches.Count; } }
+        public static Vector3 mousePosition { get { return new Vector3(current[0].x, current[0].y, 0f); } }
         public static Touch GetTouch(int index)
         {
-            if (index < 0 || index >= count) throw new ArgumentException("Index out of bounds.");
-            return touch;
+            if (index < 0 || index >= touches.Count) throw new ArgumentException("Index out of bounds.");
+            return touches[index];
         }
         public static bool GetKeyDown(KeyCode key) { return keysNow.Contains(key); }
 
         // ------------------------------------------------------------------ the stand-in's setters
-        /// <summary>Holds the touch at a screen point: Began on the next frame, then Moved or Stationary.</summary>
-        public static void Hold(Vector2 screenPos) { holdWanted = true; wanted = screenPos; }
-        /// <summary>Ends the touch: Ended on the next frame, then no touch.</summary>
-        public static void Release()
+        /// <summary>Holds a finger (0 or 1) at a screen point: Began on the next frame, then Moved or Stationary.</summary>
+        public static void Hold(Vector2 screenPos, int finger = 0) { holdWanted[finger] = true; wanted[finger] = screenPos; }
+        /// <summary>Lifts the finger: Ended on the next frame, then no touch.</summary>
+        public static void Release(int finger = 0)
         {
-            if (holdWanted && !touching) tapPending = true;
-            holdWanted = false;
+            if (holdWanted[finger] && !touching[finger]) tapPending[finger] = true;
+            holdWanted[finger] = false;
         }
         /// <summary>GetKeyDown(key) is true during the next frame.</summary>
         public static void PressKey(KeyCode key) { keysNext.Add(key); }
@@ -39,30 +39,29 @@ namespace UnityEngine
             keysNow.Clear();
             keysNow.UnionWith(keysNext);
             keysNext.Clear();
-            if (holdWanted || tapPending)
+            touches.Clear();
+            for (int f = 0; f < 2; f++)
             {
-                Vector2 last = current;
-                current = wanted;
-                if (!touching) touch = new Touch { position = current, deltaPosition = Vector2.zero, phase = TouchPhase.Began };
-                else touch = new Touch { position = current, deltaPosition = current - last, phase = current.x != last.x || current.y != last.y ? TouchPhase.Moved : TouchPhase.Stationary };
-                touching = true;
-                tapPending = false;
-                count = 1;
+                if (holdWanted[f] || tapPending[f])
+                {
+                    Vector2 last = current[f];
+                    current[f] = wanted[f];
+                    if (!touching[f]) touches.Add(new Touch { fingerId = f, position = current[f], deltaPosition = Vector2.zero, phase = TouchPhase.Began });
+                    else touches.Add(new Touch { fingerId = f, position = current[f], deltaPosition = current[f] - last, phase = current[f].x != last.x || current[f].y != last.y ? TouchPhase.Moved : TouchPhase.Stationary });
+                    touching[f] = true;
+                    tapPending[f] = false;
+                }
+                else if (touching[f])
+                {
+                    touches.Add(new Touch { fingerId = f, position = current[f], deltaPosition = Vector2.zero, phase = TouchPhase.Ended });
+                    touching[f] = false;
+                }
             }
-            else if (touching)
-            {
-                touch = new Touch { position = current, deltaPosition = Vector2.zero, phase = TouchPhase.Ended };
-                touching = false;
-                count = 1;
-            }
-            else count = 0;
         }
         internal static void Reset()
         {
-            holdWanted = touching = tapPending = false;
-            wanted = current = Vector2.zero;
-            touch = new Touch();
-            count = 0;
+            for (int f = 0; f < 2; f++) { holdWanted[f] = touching[f] = tapPending[f] = false; wanted[f] = current[f] = Vector2.zero; }
+            touches.Clear();
             keysNext.Clear(); keysNow.Clear();
             acceleration = Vector3.zero;
         }
