@@ -769,6 +769,7 @@ public static class Scenes
 		C<RectTransform>(Txt("Donation Text", p, "Help the birds: <link=\"abc\">American Bird Conservancy</link> <link=\"charity\">Charity Navigator</link>", null, typeof(DonationText))).sizeDelta = new Vector2(600, 200);
 		s.buttonShare = Btn("Button Donation Share", p, () => C<DonationText>(GameObject.Find("Donation Text")).Share());
 		Btn("Button Donate", p, () => C<DonationText>(GameObject.Find("Donation Text")).Donate());
+		Btn("Button Charity Navigator", p, () => C<DonationText>(GameObject.Find("Donation Text")).GoToCharityNavigator());
 		Btn("Button Donation Back", p, () => Camera.main.GetComponent<MainCamera>().HitBackButton());
 		return p;
 	}

@@ -206,7 +206,7 @@ public class Circle : MonoBehaviour {
 					// The catch step respawns at least 4 units away from the leaf horizontally.
 					// This loop only ends once a random x satisfies that.
 					while (Mathf.Abs (leaf.transform.position.x - pos.x) < 4) {
-						pos = new Vector3 (Random.Range (-4, 4), 5.25f, 0);
+						pos = new Vector3 (Random.Range (-4f, 4f), 5.25f, 0);
 					}
 					myTransform.position = pos;
 					directive.transform.GetChild (0).localScale = new Vector3 (4.58f, directive.transform.GetChild (0).localScale.y, directive.transform.GetChild (0).localScale.z);

@@ -2652,7 +2652,7 @@ public class Leaf : MonoBehaviour
         }
 
         //Best Score Listener
-        if (DataScript.gameMode == DataScript.GameMode.Free)
+        if (DataScript.gameMode == DataScript.GameMode.Classic)
         {
             if (score > DataScript.highScore)
             {
@@ -2669,7 +2669,7 @@ public class Leaf : MonoBehaviour
                     DataScript.instance.FireEvent("bestScore", 0);
                 }
 
-                // Reaching 50 in free mode for the first time unlocks timer mode. Reaching 50 in
+                // Reaching 50 in classic mode for the first time unlocks timer mode. Reaching 50 in
                 // timer mode unlocks hazard mode below.
                 if (score >= 50 && DataScript.highScore < 50)
                 {

@@ -150,6 +150,8 @@ public class PanelTests : PlayerTest
         Input.Release();
         Engine.Step();
         Assert.True(Printed.Contains("OpenURL: https://abcbirds.org/"), string.Join("\n", Engine.printed.TakeLast(15)));
+        Click("Button Charity Navigator");
+        Assert.Contains("OpenURL: https://www.charitynavigator.org/", Printed);
         Click("Button Donation Share");
         Assert.Contains("setType(\"text/html\")", Printed);
         Assert.Contains("startActivity", Printed);

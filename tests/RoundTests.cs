@@ -198,6 +198,12 @@ public class RoundTests : GameTest
         }
         Assert.Contains(0, types);
         Assert.DoesNotContain(1, types); Assert.DoesNotContain(4, types); Assert.DoesNotContain(5, types);
+
+        // Points scored in free mode are no Classic best.
+        var yellow = GameObject.FindGameObjectsWithTag("Circle").First(c => c.GetComponent<Circle>().type == 0 && !c.GetComponent<Circle>().pooled);
+        HitBird(yellow);
+        Assert.True(Bird.score > 0);
+        Assert.Equal(0, DataScript.highScore);
     }
 
     [Fact]
