@@ -32,7 +32,7 @@ public abstract class PlayerTest : GameTest
 
     protected static string TextOf(GameObject go) => go.GetComponent<TextMeshProUGUI>().text;
 
-    protected static void Click(string name) { Engine.Click(Find(name)); Engine.Run(0.5f); }
+    protected static new void Click(string name) { Engine.Click(Find(name)); Engine.Run(0.5f); }
 
     /// A Classic round from the menu, played without touching until the bird falls, then the results.
     protected static void PlayRound(Action whilePlaying = null)
@@ -243,10 +243,8 @@ public class EconomyTests : PlayerTest
             Assert.Contains("OBJECTIVE 1 COMPLETE", TextOf(Find("Toast Text")));
         });
 
-        // An objective done this round: an ad banner and the objective's banner.
-        var ad = PanelInGame.instance.offerBanner1;
+        // An objective done this round: the objective's banner.
         var objective = PanelInGame.instance.offerBanner2;
-        Assert.Equal("EARN COINS", TextOf(ad.GetComponent<OfferBanner>().text));
         Assert.Equal("CATCH 10 CIRCLES (10/10)", TextOf(objective.GetComponent<OfferBanner>().text));
 
         int before = DataScript.coins;

@@ -62,6 +62,20 @@ public abstract class GameTest : IDisposable
 
     protected static GameObject Find(string name) => GameObject.Find(name);
 
+    protected static void Click(string name) { Engine.Click(Find(name)); Engine.Step(); }
+
+    /// A later launch (a save past its first round, the rate prompt already asked), so the game opens on the
+    /// main menu; what it printed on the way is cleared.
+    protected void ToMenu(Action setup = null)
+    {
+        DataScript.roundCount = 1;
+        DataScript.askedForRating = true;
+        setup?.Invoke();
+        DataScript.instance.SaveImmediate();
+        Restart();
+        Engine.printed.Clear();
+    }
+
     protected static string Printed => string.Join("\n", Engine.printed);
 
     public void Dispose()

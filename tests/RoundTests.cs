@@ -14,8 +14,8 @@ public class RoundTests : GameTest
 {
     protected static Leaf Bird => DataScript.leafScript;
 
-    /// A later launch (a save with rounds played), so the game opens on the main menu.
-    protected void ToMenu(Action setup = null)
+    /// A later launch with three rounds played, so the game opens on the main menu.
+    protected new void ToMenu(Action setup = null)
     {
         DataScript.roundCount = 3;
         setup?.Invoke();
@@ -116,6 +116,8 @@ public class RoundTests : GameTest
         Input.Release(); Engine.Run(0.1f);
         Assert.Equal(0, Bird.holdTime);
 
+        // The circles already falling (their kinds follow the clock-seeded draws) are lifted out of the way.
+        foreach (var c in GameObject.FindGameObjectsWithTag("Circle")) c.transform.position += Vector3.up * 20;
         int before = Bird.score;
         HitBird(Spawn(Bird.yellowCircleInstance));
         Assert.True(Bird.score > before);

@@ -9,16 +9,6 @@ using Xunit;
 /// Jobs 29 (colours and scenery), 31 (letter spacing) and 32 (old paint shop).
 public class SceneryTests : GameTest
 {
-    void ToMenu(Action setup = null)
-    {
-        DataScript.roundCount = 1;
-        DataScript.askedForRating = true;
-        setup?.Invoke();
-        DataScript.instance.SaveImmediate();
-        Restart();
-    }
-
-    static void Click(string name) { Engine.Click(Find(name)); Engine.Step(); }
     static Color Col(string name) => Find(name).GetComponent<SpriteRenderer>().color;
     static void Same(Color expected, Color actual, float within = 0.01f)
     {

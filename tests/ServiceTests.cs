@@ -11,18 +11,6 @@ using Xunit;
 /// Jobs 24-28 and 30 (game service, match, chat, rematch, toasts and rank) and the Fyber offer wall.
 public class ServiceTests : GameTest
 {
-    // A saved game past its first round, so the game opens on the main menu.
-    void ToMenu(Action setup = null)
-    {
-        DataScript.roundCount = 1;
-        DataScript.askedForRating = true;
-        setup?.Invoke();
-        DataScript.instance.SaveImmediate();
-        Restart();
-        Engine.printed.Clear();
-    }
-
-    static void Click(string name) { Engine.Click(Find(name)); Engine.Step(); }
     static string Text(string name) => Find(name).GetComponentInChildren<TMP_Text>().text;
     static bool ToastShown => Find("Toast").GetComponent<Canvas>().enabled;
     static void Opponent(params byte[] data) { StandIn.OpponentSends(true, data); Engine.Step(); }
