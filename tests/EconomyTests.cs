@@ -246,6 +246,7 @@ public class EconomyTests : PlayerTest
         // An objective done this round: the objective's banner (which banners the results pick follows the day).
         var objective = PanelInGame.instance.offerBanner2;
         objective.SetActive(true);
+        objective.GetComponent<OfferBanner>().type = 9;
         objective.GetComponent<OfferBanner>().SetBanner();
         Engine.Run(0.5f);
         Assert.Equal("CATCH 10 CIRCLES (10/10)", TextOf(objective.GetComponent<OfferBanner>().text));
