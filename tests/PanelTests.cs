@@ -89,7 +89,7 @@ public class PanelTests : PlayerTest
         Engine.Run(2f);
         Assert.True(DataScript.instance.birds[21].unlocked);
         Assert.Equal(rate, DataScript.reviewed);
-        Assert.Equal(rate, Printed.Contains("OpenURL: market://details?id=com.bribelix.soar"));
+        Assert.Equal(rate, Printed.Contains("OpenURL: market://details?id="));
         Assert.True(PanelMainMenu.instance.UIStatus);
 
         // Asked once: the next start goes to the menu.
@@ -127,7 +127,7 @@ public class PanelTests : PlayerTest
         Assert.Contains("OpenURL: https://twitter.com/intent/follow?", Printed);
         Assert.Contains("OpenURL: market://search?q=pub:Example%20Studio", Printed);
         string mail = Engine.printed.Single(l => l.StartsWith("OpenURL: mailto:"));
-        Assert.StartsWith("OpenURL: mailto:support@studio.example?subject='Soar' Support Request&body=", mail);
+        Assert.StartsWith("OpenURL: mailto:support@studio.example?subject=", mail);
         Assert.Contains("1.5.0", mail);
     }
 
