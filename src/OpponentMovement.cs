@@ -30,16 +30,13 @@ public class OpponentMovement : MonoBehaviour {
 	}
 
 	public void SetBird (sbyte id) {
-		foreach (DataScript.Bird bird in DataScript.instance.birds) {
-			if (bird.id == id) {
-				Sprite[] sprites = { bird.bodySprite, bird.headSprite, bird.wingSprite, bird.tailSprite, bird.beakUpperSprite, bird.beakLowerSprite, bird.legSprite, bird.eyeSprite };
-				Color[] colors = { bird.bodyColor, bird.headColor, bird.wingColor, bird.tailColor, bird.beakColor, bird.beakColor, bird.legColor, bird.eyeColor };
-				for (int i = 0; i < parts.Length; i++) {
-					parts[i].sprite = sprites[i];
-					parts[i].color = colors[i];
-				}
-				return;
-			}
+		Sprite[] sprites;
+		Color[] colors;
+		if (!BirdTrial.PartsOf (id, out sprites, out colors))
+			return;
+		for (int i = 0; i < parts.Length; i++) {
+			parts[i].sprite = sprites[i];
+			parts[i].color = colors[i];
 		}
 	}
 }

@@ -49,6 +49,13 @@ public class Toast : MonoBehaviour {
 	/// Follows the palette: current background colour behind vanilla text.
 	/// </summary>
 	public void SetColor (bool tween) {
+		Recolor (background, text, tween);
+	}
+
+	/// <summary>
+	/// The same for any toast: its background follows the palette, its text is vanilla.
+	/// </summary>
+	public static void Recolor (Image background, TMP_Text text, bool tween) {
 		Color bgColor = ColorScript.instance.GetCurrentColor ();
 		if (tween)
 			LeanTween.color (background.GetComponent<RectTransform> (), bgColor, 0.5f);

@@ -29,11 +29,6 @@ public class ToastRankUp : MonoBehaviour {
 	}
 
 	public void SetColor (bool tween) {
-		Color bgColor = ColorScript.instance.GetCurrentColor ();
-		if (tween)
-			LeanTween.color (background.GetComponent<RectTransform> (), bgColor, 0.5f);
-		else
-			background.color = bgColor;
-		text.color = ColorScript.vanilla;
+		Toast.Recolor (background, text, tween);
 	}
 }

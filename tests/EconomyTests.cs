@@ -32,6 +32,15 @@ public abstract class PlayerTest : GameTest
 
     protected static string TextOf(GameObject go) => go.GetComponent<TextMeshProUGUI>().text;
 
+    /// Shows a results banner of that type (which banners the results pick follows the day).
+    protected static void ShowBanner(GameObject banner, sbyte type)
+    {
+        banner.SetActive(true);
+        banner.GetComponent<OfferBanner>().type = type;
+        banner.GetComponent<OfferBanner>().SetBanner();
+        Engine.Run(0.5f);
+    }
+
     protected static new void Click(string name) { Engine.Click(Find(name)); Engine.Run(0.5f); }
 
     /// A Classic round from the menu, played without touching until the bird falls, then the results.
@@ -243,12 +252,9 @@ public class EconomyTests : PlayerTest
             Assert.Contains("OBJECTIVE 1 COMPLETE", TextOf(Find("Toast Text")));
         });
 
-        // An objective done this round: the objective's banner (which banners the results pick follows the day).
+        // An objective done this round: the objective's banner.
         var objective = PanelInGame.instance.offerBanner2;
-        objective.SetActive(true);
-        objective.GetComponent<OfferBanner>().type = 9;
-        objective.GetComponent<OfferBanner>().SetBanner();
-        Engine.Run(0.5f);
+        ShowBanner(objective, 9);
         Assert.Equal("CATCH 10 CIRCLES (10/10)", TextOf(objective.GetComponent<OfferBanner>().text));
 
         int before = DataScript.coins;
@@ -298,10 +304,7 @@ public class EconomyTests : PlayerTest
         ToMenu(coins: 0);
         PlayRound();
         var banner = PanelInGame.instance.offerBanner1;
-        banner.SetActive(true);
-        banner.GetComponent<OfferBanner>().type = 1;
-        banner.GetComponent<OfferBanner>().SetBanner();
-        Engine.Run(0.5f);
+        ShowBanner(banner, 1);
         Assert.Equal("SHARE YOUR SCORE", TextOf(banner.GetComponent<OfferBanner>().text));
         int before = DataScript.coins;
         Engine.Click(BannerButton(banner));

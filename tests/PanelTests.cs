@@ -181,10 +181,7 @@ public class PanelTests : PlayerTest
         ToMenu();
         PlayRound();
         var banner = PanelInGame.instance.offerBanner1;
-        banner.SetActive(true);
-        banner.GetComponent<OfferBanner>().type = 1;
-        banner.GetComponent<OfferBanner>().SetBanner();
-        Engine.Run(0.5f);
+        ShowBanner(banner, 1);
         Application.internetReachability = NetworkReachability.NotReachable;
         int before = DataScript.coins;
         Engine.Click(Under(banner, "Button Bonus"));
