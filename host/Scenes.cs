@@ -120,7 +120,7 @@ public static class Scenes
 		for (int i = 0; i < 4; i++) Img("Logo Part " + i, logo);
 		var explosion = Img("Explosion", canvas); C<Image>(explosion).enabled = false;
 		var glow = Img("Glow", canvas, null, typeof(CanvasGroup));
-		var snow = PS("Snow", null, "ConfettiSnow");
+		var snow = PS("Snow", null, "ConfettiSnow"); C<ParticleSystem>(snow).Stop();   // only Leaf360 plays it, in the holiday season
 		var splash = Root("Leaf360", "Leaf360", typeof(LineRenderer), typeof(AudioSource), typeof(Leaf360));
 		var l360 = C<Leaf360>(splash);
 		l360.bribeLixLogo = logo; l360.explosion = explosion; l360.glow = glow; l360.snow = snow;
@@ -351,9 +351,9 @@ public static class Scenes
 		L.iceCircleInstance = CirclePrefab("Ice Circle", 16, Col(180, 230, 255));
 		L.pointCircleInstance = CirclePrefab("Point Circle", 17, Col(255, 250, 200));
 		L.shieldCircleInstance = CirclePrefab("Shield Circle", 18, Col(120, 255, 200));
-		// Edge arrow: a child of the bird (it follows its parent), with the two leaf marks.
+		// Edge arrow: a child of the bird (it follows its parent), at the height of the bird's body or its wrap-around clone.
 		var ind = Spr("Indicator", leaf, null, typeof(Indicator));
-		C<Indicator>(ind).leafLeft = Spr("Indicator Leaf Left", ind); C<Indicator>(ind).leafRight = Spr("Indicator Leaf Right", ind);
+		C<Indicator>(ind).leafLeft = body; C<Indicator>(ind).leafRight = clone;
 		Off(leaf);
 
 		var gr = C<Ground>(ground); gr.circleOfDeath = circleOfDeath; gr.leaf = leaf;
@@ -440,7 +440,7 @@ public static class Scenes
 		C<SpriteRenderer>(c).color = color;
 		var s = C<Circle>(c); s.type = type; s.orgSprite = new Sprite();
 		s.glow = Spr("Glow", c); s.ice = Off(Spr("Ice", c)); s.myWarning = Off(Spr("Warning", c));
-		if (type == 4 || type == 5) s.myText = Tmp("Count", c, "");
+		if (type >= 3 && type <= 5) s.myText = Tmp("Count", c, "");
 		return Prefab(c);
 	}
 
@@ -701,7 +701,7 @@ public static class Scenes
 			var fig = UI("Figure", slot, null, typeof(Image), typeof(Animator));
 			s.shopSantaHats[i] = Off(Img("Santa Hat", fig));
 		}
-		// The info button (a grandchild of the scroll panel) shows the centred bird's ability on hover.
+		// The info button (a grandchild of the scroll panel) recolours on hover; when the hover ends, the scroll panel shows the centred bird's name and state.
 		var info = Btn("Button Info", UI("Info Holder", scroll), null, null, typeof(ButtonInfo)); var bi = C<ButtonInfo>(info);
 		bi.buttonBackground = Img("Background", info); bi.buttonImage = Img("Icon", info); bi.buttonImage2 = Img("Icon 2", info);
 		bi.buttonText1 = Txt("Text 1", info, ""); bi.buttonText2 = Txt("Text 2", info, ""); bi.buttonText3 = Txt("Text 3", info, ""); bi.buttonText4 = Txt("Text 4", info, "");

@@ -423,6 +423,17 @@ public class DataScript : MonoBehaviour {
 		SpawnCircles ();
 	}
 
+	/// <summary>
+	/// Sent by Unity as the app goes to the background (true) and comes back (false): back from it,
+	/// the round pauses with the RESUME/QUIT dialog.
+	/// </summary>
+	void OnApplicationPause (bool pauseStatus) {
+		if (!pauseStatus && Camera.main != null && Camera.main.GetComponent<MainCamera> () != null) {
+			PanelInGame.onAppResume = true;
+			Camera.main.GetComponent<MainCamera> ().Pause ();
+		}
+	}
+
 	#region SAVE
 	string SavePath () {
 		return Application.persistentDataPath + saveFile;
@@ -437,10 +448,9 @@ public class DataScript : MonoBehaviour {
 		if (File.Exists (SavePath ())) {
 			try {
 				BinaryFormatter bf = new BinaryFormatter ();
-				FileStream file = File.Open (SavePath (), FileMode.Open);
-				object saved = bf.Deserialize (file);
-				file.Close ();
-				data = Upgrade (saved);
+				using (FileStream file = File.Open (SavePath (), FileMode.Open)) {
+					data = Upgrade (bf.Deserialize (file));
+				}
 			} catch (Exception e) {
 				Debug.LogWarning ("The save could not be read, starting a fresh game: " + e.Message);
 			}
@@ -740,6 +750,7 @@ public class DataScript : MonoBehaviour {
 	public static void CalculateRank () {
 		roundCount++;
 		roundsToday++;
+		firstTimePlaying = false;
 		int oldLevel = level;
 		// Plain rule: a rank for every 50 best points (all modes), 20 rounds and 5 wins, from 1 to 99.
 		level = Mathf.Clamp (1 + (highScore + highScoreTimer + highScoreHazard) / 50 + roundCount / 20 + winCount / 5, 1, 99);

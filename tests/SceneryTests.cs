@@ -141,6 +141,7 @@ public class SceneryTests : GameTest
     public void MenuInfoPulsesAfterItFadesInForAMatch()
     {
         ToMenu();
+        Click("Button GPGS"); Engine.Run(1);
         Engine.Click(Find("Button Quick Match"));
         TMP_Text info = Find("Info").GetComponent<TMP_Text>();
         Engine.Run(0.35f);

@@ -41,6 +41,7 @@ public class ServiceTests : GameTest
     void StartQuickMatch()
     {
         ToMenu();
+        Click("Button GPGS"); Engine.Run(1);
         Click("Button Quick Match");
         Engine.Run(0.5f);
         Assert.True(DataScript.matchInProgress);
@@ -62,6 +63,7 @@ public class ServiceTests : GameTest
         // A Classic round's score goes to its board at game over.
         Click("Button Single Player"); Engine.Run(1); Click("Button Classic"); Engine.Run(2);
         MissACircle();
+        Input.PressKey(KeyCode.Escape); Engine.Run(2);
         Engine.printed.Clear();
         Click("Button Leaderboards");
         Assert.Contains("Leaderboards UI:\n", Printed);
@@ -137,6 +139,7 @@ public class ServiceTests : GameTest
         ToMenu(() => { DataScript.highScore = 300; DataScript.winCount = 2; });
         Click("Opponent Profile");
         Assert.Equal("Opponent stats hasn't been loaded yet.", Text("Toast Text"));
+        Click("Button GPGS"); Engine.Run(1);
         Click("Button Quick Match");
         Engine.Run(0.5f);
         Assert.Contains("RealTime: quick game", Printed);

@@ -125,22 +125,29 @@ namespace UnityEngine
         public static void Click(GameObject target)
         {
             if (target == null || !target.IsLive) { Print("Click: " + (target == null ? "null" : target.name) + " is not active"); return; }
-            bool interactable = true;
             for (Transform t = target.transform; t != null; t = t.parentTransform)
             {
+                Canvas c = t.go.GetComponent<Canvas>();
                 CanvasGroup g = t.go.GetComponent<CanvasGroup>();
-                if (g == null) continue;
-                if (!g.blocksRaycasts) { Print("Click: " + target.name + " takes no clicks (a CanvasGroup blocks raycasts)"); return; }
-                if (!g.interactable) interactable = false;
+                string why = c != null && !c.enabled ? "its Canvas is disabled" : g != null && !g.blocksRaycasts ? "its CanvasGroup blocks no raycasts"
+                    : g != null && !g.interactable ? "its CanvasGroup is not interactable" : null;
+                if (why != null) { Print("Click: " + target.name + " can't be clicked (" + t.go.name + ": " + why + ")"); return; }
             }
             SendAll(target, "OnMouseDown");
             foreach (IPointerEnterHandler h in target.GetComponents<IPointerEnterHandler>()) Guard(() => h.OnPointerEnter(new PointerEventData(null)));
             foreach (IPointerClickHandler h in target.GetComponents<IPointerClickHandler>())
                 if (!(h is Button)) Guard(() => h.OnPointerClick(new PointerEventData(null)));
             Button b = target.GetComponent<Button>();
-            if (b != null && b.interactable && interactable && b.enabled && target.IsLive) Guard(() => b.onClick.Invoke());
+            if (b != null && b.interactable && b.enabled && target.IsLive) Guard(() => b.onClick.Invoke());
             foreach (IPointerExitHandler h in target.GetComponents<IPointerExitHandler>()) Guard(() => h.OnPointerExit(new PointerEventData(null)));
             SendAll(target, "OnMouseUp");
+        }
+
+        /// <summary>The app goes to the background (true) or comes back (false): OnApplicationPause to the active scripts, as Unity sends it.</summary>
+        public static void ApplicationPause(bool paused)
+        {
+            foreach (MonoBehaviour mb in behaviours.ToArray())
+                if (!mb.destroyed && mb.enabled && mb.go.IsLive) Call(mb, "OnApplicationPause", paused, true);
         }
 
         /// <summary>Forgets every object, scene, coroutine, invoke, load, time, input and printed line (Random is untouched).</summary>
