@@ -83,7 +83,7 @@ public static class Program
 					var stream = new MemoryStream();
 					new BinaryFormatter().Serialize(stream, data);
 					string name = Rest(line).Substring(0, Rest(line).LastIndexOf(' '));
-					GooglePlayGames.StandIn.AddQuest("quest " + name, name, stream.ToArray());
+					GooglePlayGames.StandIn.AddQuest(name.ToLowerInvariant().Replace(' ', '-'), name, stream.ToArray());
 					break;
 				}
 				case "invitations": GooglePlayGames.StandIn.invitationCount = int.Parse(w[1]); Engine.Step(); break;

@@ -195,11 +195,11 @@ public class EconomyTests : PlayerTest
     public void AppsOfTheSameMakerPay250OnceEach()
     {
         ToMenu(coins: 0);
-        AndroidJavaObject.installedApps.Add("com.braverix.yirmibir");
+        Program.Run("install com.braverix.yirmibir");
         OpenEarnPanel();
         Assert.Equal(250, DataScript.coins);
         CloseEarnPanel();
-        AndroidJavaObject.installedApps.Add("com.braverix.baccarat");
+        Program.Run("install com.braverix.baccarat");
         OpenEarnPanel();
         Assert.Equal(500, DataScript.coins);
         // Both installed: the download offer is gone, and nothing more is paid.
@@ -425,6 +425,7 @@ public class EconomyTests : PlayerTest
         Engine.Click(collect);
         Engine.Click(collect);                      // a second tap on the same bonus
         Engine.Run(1f);
+        Program.Run("click Button Collect");        // and one on the hidden panel
         Assert.Equal(25, DataScript.coins);
         Assert.True(PanelMainMenu.instance.UIStatus);
         Assert.Equal(25, Saved("coins"));

@@ -22,10 +22,7 @@ public class PanelTests : PlayerTest
 
         // Grab the box and fling it upward.
         Vector3 at = Camera.main.WorldToScreenPoint(gift.transform.position);
-        Input.Hold(at);
-        Engine.Step();
-        for (int i = 1; i <= 10; i++) { Input.Hold(at + Vector3.up * 40 * i); Engine.Step(); }
-        Input.Release();
+        Program.Run($"drag {at.x} {at.y} {at.x} {at.y + 400} 0.17");
         Engine.Run(2f);
 
         Assert.Equal(2, box.remainingGifts);
@@ -57,7 +54,7 @@ public class PanelTests : PlayerTest
         Assert.Equal(true, Saved("bypassHolidayMode"));
         Assert.Equal("Disabled", TextOf(Under(Find("Button Effects"), "Value")));
 
-        Find("Volume Slider").GetComponent<Slider>().value = 2;
+        Program.Run("set Volume Slider 2");
         Assert.Equal(2, DataScript.volume);
         Assert.Equal(0.4f, AudioListener.volume, 3);
     }

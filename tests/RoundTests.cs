@@ -95,6 +95,20 @@ public class RoundTests : GameTest
     }
 
     [Fact]
+    public void TutorialLeftMidwayIsFollowedByANormalRound()
+    {
+        Engine.Run(4);
+        Program.Run("key escape"); Engine.Run(1);
+        Program.Run("click Button Yes"); Engine.Run(2);
+        Program.Run("click Button Collect"); Engine.Run(2);   // the first day's bonus
+        Play("Button Classic");
+        Assert.False(DataScript.firstTimePlaying, Printed);
+        Engine.Run(3);
+        Assert.True(Bird.createdCircleCount > 2);
+        Assert.DoesNotContain("Exception", Printed);
+    }
+
+    [Fact]
     public void ClassicRoundScoresThenSavesBestAndCoinsAndReportsTheScores()
     {
         ToMenu();
@@ -242,6 +256,22 @@ public class RoundTests : GameTest
     }
 
     [Fact]
+    public void DoubleCircleCountsItsLivesDownThenScores()
+    {
+        ToMenu();
+        Play("Button Calm");
+        var circle = Spawn(Bird.doubleCircleInstance);
+        var count = circle.GetComponent<Circle>().myText.GetComponent<TextMeshPro>();
+        int score = Bird.score;
+        HitBird(circle, () => count.text == "1");
+        Assert.Equal(score, Bird.score);
+        circle.transform.position = Bird.transform.position + Vector3.up * 3; Engine.Step();
+        HitBird(circle);
+        Assert.True(Bird.score > score);
+        Assert.DoesNotContain("Exception", Printed);
+    }
+
+    [Fact]
     public void StagesLevelUpRunPatternsAndUnlockBirds102And122()
     {
         ToMenu();
@@ -317,6 +347,24 @@ public class RoundTests : GameTest
     }
 
     [Fact]
+    public void BackFromTheBackgroundARoundOffersResumeOrQuit()
+    {
+        ToMenu();
+        Play("Button Calm");
+        Program.Run("app pause"); Program.Run("app resume");
+        Assert.True(Cam.paused);
+        Assert.Equal(("RESUME", "QUIT"), (Text("Button Yes"), Text("Button No")));
+        Assert.True(Time.timeScale < 0.05f);
+        Program.Run("click Button Yes"); Engine.Run(1);
+        Assert.Equal((false, 1f), (Cam.paused, Time.timeScale));
+        Assert.NotNull(Find("Leaf"));
+        Program.Run("app pause"); Program.Run("app resume");
+        Program.Run("click Button No"); Engine.Run(1);
+        Assert.True(Cam.scriptPanelMainMenu.UIStatus);
+        Assert.Null(Find("Leaf"));
+    }
+
+    [Fact]
     public void RewindIsOfferedOnceFromStageTwoThenContinueRestartsAndMainMenuLeaves()
     {
         ToMenu();
@@ -384,10 +432,14 @@ public class RoundTests : GameTest
             Assert.Null(Find("Leaf"));
         }
 
-        // An unreadable save starts a fresh game (the tutorial) instead of failing.
+        // An unreadable save starts a fresh game (the tutorial) instead of failing, and is written over.
         File.WriteAllText(file, "not a save");
         Restart();
         Assert.Contains("could not be read", Printed);
         Assert.Equal((0, true), (DataScript.coins, DataScript.firstTimePlaying));
+        DataScript.coins = 7;
+        DataScript.instance.SaveImmediate();
+        Restart();
+        Assert.Equal(7, DataScript.coins);
     }
 }

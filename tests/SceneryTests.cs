@@ -74,6 +74,7 @@ public class SceneryTests : GameTest
         DataScript.instance.SaveImmediate();
         Restart();
         Assert.False(DataScript.christmas);
+        Assert.False(Find("Snow").GetComponent<ParticleSystem>().isPlaying);
         Assert.Null(Find("Snowy Top 0"));
         Assert.False(PanelMainMenu.instance.mainMenuBirdSantaHat.activeSelf);
     }
@@ -120,10 +121,12 @@ public class SceneryTests : GameTest
         Transform leaf = Find("Leaf").transform;
         GameObject arrow = Find("Indicator");
         float right = Camera.main.ScreenToWorldPoint(new Vector3(Screen.width, 0, 0)).x;
-        leaf.position = new Vector3(right - 2f, leaf.position.y, 0); Engine.Step();
+        // Near the right edge, turning: the arrow stands on the left edge at the bird's height.
+        for (int i = 1; i <= 3; i++) { leaf.position = new Vector3(right - 2f, 1f, 0); leaf.eulerAngles = Vector3.forward * 60 * i; Engine.Step(); }
         Assert.True(arrow.GetComponent<SpriteRenderer>().enabled);
         Assert.InRange(arrow.GetComponent<SpriteRenderer>().color.a, 0.5f, 1f);
         Assert.True(arrow.transform.position.x < -right + 1f);
+        Assert.Equal(leaf.position.y, arrow.transform.position.y, 1);
         leaf.position = new Vector3(0, leaf.position.y, 0); Engine.Step();
         Assert.False(arrow.GetComponent<SpriteRenderer>().enabled);
     }
@@ -226,10 +229,9 @@ public class SceneryTests : GameTest
         Assert.True(after < held && after > 2f, "after " + after);
 
         // Two fingers moving apart zoom in, to 0.6 at the least; let go, the view settles back to 0.85.
-        Input.Hold(new Vector2(800, 300)); Input.Hold(new Vector2(1100, 300), 1); Engine.Run(0.1f);
-        Input.Hold(new Vector2(200, 300)); Input.Hold(new Vector2(1700, 300), 1); Engine.Run(2);
+        Program.Run("pinch 950 300 300 1500 2");
         Assert.InRange(Camera.main.orthographicSize, 0.6f, 0.7f);
-        Input.Release(); Input.Release(1); Engine.Run(2);
+        Engine.Run(2);
         Assert.InRange(Camera.main.orthographicSize, 0.84f, 0.9f);
         Assert.DoesNotContain("Exception", Printed);
     }

@@ -97,19 +97,12 @@ public class ServiceTests : GameTest
         new BinaryFormatter().Serialize(stream, data);
         return stream.ToArray();
     }
-    static object RewardData(int amount)
-    {
-        Type type = typeof(ButtonQuest).Assembly.GetType("RewardData");
-        object data = Activator.CreateInstance(type, true);
-        type.GetField("rewardAmount").SetValue(data, amount);
-        return data;
-    }
 
     [Fact]
     public void QuestIsAcceptedThenItsMilestonePaysTheReward()
     {
         ToMenu(() => DataScript.coins = 10);
-        StandIn.AddQuest("q1", "Catch 100 circles", Reward(RewardData(50)));
+        Program.Run("quest Catch 100 circles 50");
         Click("Button Quests");
         Assert.Contains("Quest accepted", Printed);
         Assert.Equal(10, DataScript.coins);
@@ -209,8 +202,7 @@ public class ServiceTests : GameTest
     public void OpponentLeavingMidMatchLeavesOnlyTheWayBackToTheMenu()
     {
         StartQuickMatch();
-        StandIn.OpponentLeaves();
-        Engine.Step();
+        Program.Run("opponent leaves");
         Assert.Equal("Stand-in has left the game.", Text("Toast Text"));
         Assert.True(Tag(Find("Opponent Avatar"), false).activeSelf);
         Assert.Equal(" ", DataScript.opponentScore.text);
@@ -298,7 +290,7 @@ public class ServiceTests : GameTest
     public void InvitationsShowOnTheInboxAndTheirToastJoinsTheMatch()
     {
         ToMenu();
-        StandIn.invitationCount = 2;
+        Program.Run("invitations 2");
         Click("Button Leaderboards");
         Engine.Step();
         Assert.Equal("2", Text("Inbox Count"));
