@@ -67,7 +67,7 @@ public static class Program
 				}
 				case "set":
 				{
-					string name = Rest(line).Substring(0, Rest(line).LastIndexOf(' '));
+					string name = Name(line);
 					var go = GameObject.Find(name);
 					if (go == null || go.GetComponent<Slider>() == null) Console.WriteLine("no active slider named \"" + name + "\"");
 					else { go.GetComponent<Slider>().value = F(w[w.Length - 1]); Engine.Step(); }
@@ -82,7 +82,7 @@ public static class Program
 					type.GetField("rewardAmount").SetValue(data, int.Parse(w[w.Length - 1]));
 					var stream = new MemoryStream();
 					new BinaryFormatter().Serialize(stream, data);
-					string name = Rest(line).Substring(0, Rest(line).LastIndexOf(' '));
+					string name = Name(line);
 					GooglePlayGames.StandIn.AddQuest(name.ToLowerInvariant().Replace(' ', '-'), name, stream.ToArray());
 					break;
 				}
@@ -145,6 +145,9 @@ public static class Program
 		return i < 0 ? "" : line.Substring(i + 1).Trim();
 	}
 
+	// The words between the command and its last word (a name with spaces, before a number).
+	static string Name(string line) => Rest(line).Substring(0, Rest(line).LastIndexOf(' '));
+
 	// The object's state and the texts under it, compactly.
 	static string Show(GameObject go)
 	{
@@ -159,6 +162,8 @@ public static class Program
 		}
 		var cam = go.GetComponent<Camera>();
 		if (cam != null) sb.Append(" size ").Append(cam.orthographicSize.ToString("0.##"));
+		var particles = go.GetComponent<ParticleSystem>();
+		if (particles != null) sb.Append(particles.isPlaying ? " playing" : " stopped");
 		var canvas = go.GetComponent<Canvas>();
 		if (canvas != null) sb.Append(canvas.enabled ? " shown" : " hidden");
 		var group = go.GetComponent<CanvasGroup>();

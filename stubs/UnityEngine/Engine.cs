@@ -121,7 +121,8 @@ namespace UnityEngine
             finally { inStep = false; Time.inFixed = false; }
         }
 
-        /// <summary>Pointer enter, IPointerClickHandler, the Button's onClick (if interactable), pointer exit; OnMouseDown/Up to its scripts.</summary>
+        /// <summary>Pointer enter, IPointerClickHandler, the Button's onClick (if interactable), pointer exit; OnMouseDown/Up to its scripts.
+        /// Nothing under a disabled Canvas, or a CanvasGroup that blocks no raycasts or is not interactable.</summary>
         public static void Click(GameObject target)
         {
             if (target == null || !target.IsLive) { Print("Click: " + (target == null ? "null" : target.name) + " is not active"); return; }
