@@ -279,15 +279,15 @@ public static class Scenes
 		PS("Circle Particles", particleFx, "CircleParticles");
 		PS("Best Score Confetti", particleFx, "BestScoreConfetti"); PS("Confetti", particleFx, "ConfettiSnow");
 
-		// Tutorial objects, on the first round only (the game destroys them when it ends): directive,
-		// tutorial text, touch hint, the dark overlay the main menu removes.
+		// Tutorial objects, on the first round only (the game destroys them when it ends): tutorial
+		// text with the directive under it, touch hint, the dark overlay the main menu removes.
 		GameObject directive = null;
 		if (DataScript.firstTimePlaying)
 		{
-			directive = At(Tmp("Directive", null, "Catch <color=#fff06e><b>this circle.</b></color>", "Directive"), 0, 2);
-			Spr("Directive Underline", directive);
 			var tutorialText = Tmp("Tutorial Text", null, "", "TutorialText", typeof(TutorialText));
 			C<TutorialText>(tutorialText).text = C<TextMeshPro>(tutorialText);
+			directive = At(Tmp("Directive", tutorialText, "Catch <color=#fff06e><b>this circle.</b></color>", "Directive"), 0, 2);
+			Spr("Directive Underline", directive);
 			Spr("Touch", null, "Touch");
 			Root("Tutorial Black", "Tutorial Black");
 		}

@@ -105,6 +105,7 @@ public class RoundTests : GameTest
         Assert.False(DataScript.firstTimePlaying, Printed);
         Engine.Run(3);
         Assert.True(Bird.createdCircleCount > 2);
+        Assert.Null(Find("Directive"));   // the tutorial's directive went with the round that was left
         Assert.DoesNotContain("Exception", Printed);
     }
 
