@@ -568,9 +568,9 @@ public class Circle : MonoBehaviour {
 							break;
 						}
 					}
-					// Positions are re-rolled until no active circle is within 10 position units.
-					// This cannot end if the -85..85 range is full.
-					while (tryAgain) {
+					// Positions are re-rolled until no active circle is within 10 position units, for at
+					// most 100 draws: when the -85..85 range is full, the circle keeps its last draw.
+					for (int draws = 0; tryAgain && draws < 100; draws++) {
 						tryAgain = false;
 						randInt = Random.Range (-85, 85);
 						foreach (GameObject circle in circles) {
