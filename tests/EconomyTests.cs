@@ -43,15 +43,14 @@ public abstract class PlayerTest : GameTest
 
     protected static new void Click(string name) { Engine.Click(Find(name)); Engine.Run(0.5f); }
 
-    /// A Classic round from the menu, played without touching until the bird falls, then the results.
+    /// A Classic round from the menu, played without touching until a circle is missed, then the results.
     protected static void PlayRound(Action whilePlaying = null)
     {
         Click("Button Single Player");
         Click("Button Classic");
         whilePlaying?.Invoke();
-        for (int i = 0; i < 60 * 120 && !PanelInGame.gameOver; i++) Engine.Step();
-        Assert.True(PanelInGame.gameOver);
-        Engine.Run(3f);
+        MissACircle();
+        Engine.Run(1.5f);
     }
 
     /// The save as written on disk.

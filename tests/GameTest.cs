@@ -78,6 +78,45 @@ public abstract class GameTest : IDisposable
 
     protected static string Printed => string.Join("\n", Engine.printed);
 
+    /// Runs the round while every circle that comes near the bird is lifted out of its way (which circles come
+    /// follows the clock-seeded draws, and the untouched bird hovers where they fall).
+    protected static void RunClearOfCircles(float seconds)
+    {
+        for (int i = 0; i < seconds * 60; i++)
+        {
+            foreach (var c in GameObject.FindGameObjectsWithTag("Circle"))
+                if (Vector3.Distance(c.transform.position, DataScript.leafScript.transform.position) < 3) c.transform.position += Vector3.up * 20;
+            Engine.Step();
+        }
+    }
+
+    /// A yellow circle in play (not pooled, not dying, not caught), waiting for one to come; null if the round ends first.
+    protected static Circle YellowInPlay()
+    {
+        for (int i = 0; i < 300 && !PanelInGame.gameOver; i++)
+        {
+            Circle found = GameObject.FindGameObjectsWithTag("Circle").Select(g => g.GetComponent<Circle>())
+                .FirstOrDefault(c => c.type == 0 && !c.pooled && !c.die && !c.caughtByMe && !c.caughtByOpponent);
+            if (found != null) return found;
+            Engine.Run(0.1f);
+        }
+        return null;
+    }
+
+    /// A yellow circle in play falls through the ground: the round ends (if it hasn't yet), whatever bird flies.
+    protected static void MissACircle()
+    {
+        Circle c = YellowInPlay();
+        if (c != null)
+        {
+            Vector3 ground = Find("Ground").transform.position;
+            c.transform.position = ground; Engine.Run(0.1f);
+            c.transform.position = ground + Vector3.down * 3; Engine.Run(0.1f);
+        }
+        Assert.True(PanelInGame.gameOver);
+        Engine.Run(1.5f); // the results panel takes clicks once it is up
+    }
+
     public void Dispose()
     {
         Engine.Reset();

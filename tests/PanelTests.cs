@@ -37,7 +37,7 @@ public class PanelTests : PlayerTest
         ToMenu();
         Click("Button Single Player");
         Click("Button Classic");
-        Engine.Run(1f);
+        RunClearOfCircles(1f);
         Input.PressKey(KeyCode.Escape);
         Engine.Run(1f);
         Assert.True(Camera.main.GetComponent<MainCamera>().paused);

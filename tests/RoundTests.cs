@@ -29,7 +29,7 @@ public class RoundTests : GameTest
         Engine.Click(Find("Button Single Player"));
         Engine.Run(1);
         Engine.Click(Find(modeButton));
-        Engine.Run(1.5f);
+        RunClearOfCircles(1.5f);
     }
 
     /// A circle from the bird's prefabs, dropped into play.
@@ -84,11 +84,11 @@ public class RoundTests : GameTest
         var ground = Find("Ground").transform;
         first.transform.position = ground.position; Engine.Step();
         first.transform.position = ground.position + Vector3.down * 3; Engine.Step();
-        Engine.Run(1.5f);
+        RunClearOfCircles(1.5f);
         Assert.False(DataScript.firstTimePlaying);
         Assert.Null(Find("Directive"));
         Assert.Equal("Catch <b><color=#fff06e>all</color></b> of them.", Find("Tutorial Text").GetComponent<TextMeshPro>().text);
-        Engine.Run(3);
+        RunClearOfCircles(3);
         Assert.True(Bird.createdCircleCount > 2);
         Assert.False(PanelInGame.gameOver);
         Assert.DoesNotContain("Exception", Printed);
@@ -103,7 +103,7 @@ public class RoundTests : GameTest
         Program.Run("click Button Collect"); Engine.Run(2);   // the first day's bonus
         Play("Button Classic");
         Assert.False(DataScript.firstTimePlaying, Printed);
-        Engine.Run(3);
+        RunClearOfCircles(3);
         Assert.True(Bird.createdCircleCount > 2);
         Assert.Null(Find("Directive"));   // the tutorial's directive went with the round that was left
         Assert.DoesNotContain("Exception", Printed);
@@ -120,15 +120,15 @@ public class RoundTests : GameTest
         DataScript.selectedBirdIndex = robin;
         Engine.Click(Find("Button Single Player")); Engine.Run(1);
         UnityEngine.Random.seed = 1;
-        Engine.Click(Find("Button Classic")); Engine.Run(1.5f);
+        Engine.Click(Find("Button Classic")); RunClearOfCircles(1.5f);
         Assert.Equal(DataScript.GameMode.Classic, DataScript.gameMode);
-        Engine.Run(1.5f);
+        RunClearOfCircles(1.5f);
         Assert.Equal("Nice to\n<b>meet you!</b>", Find("Speech Text").GetComponent<TextMeshPro>().text);
 
         // A touch on the right side steers (clockwise), a release lets go.
-        Input.Hold(new Vector2(Screen.width * 0.9f, Screen.height * 0.5f)); Engine.Run(0.5f);
+        Input.Hold(new Vector2(Screen.width * 0.9f, Screen.height * 0.5f)); RunClearOfCircles(0.5f);
         Assert.True(Bird.holdTime > 0);
-        Input.Release(); Engine.Run(0.1f);
+        Input.Release(); RunClearOfCircles(0.1f);
         Assert.Equal(0, Bird.holdTime);
 
         // The circles already falling (their kinds follow the clock-seeded draws) are lifted out of the way.
@@ -163,7 +163,7 @@ public class RoundTests : GameTest
         DataScript.highScore = 50;
         Play("Button Timer");
         Assert.Equal(DataScript.GameMode.Timer, DataScript.gameMode);
-        Engine.Run(2);
+        RunClearOfCircles(2);
         Assert.Contains("0:5", Text("Timer Text"));
 
         Bird.score = 9;
@@ -217,8 +217,7 @@ public class RoundTests : GameTest
         Assert.DoesNotContain(1, types); Assert.DoesNotContain(4, types); Assert.DoesNotContain(5, types);
 
         // Points scored in free mode are no Classic best.
-        var yellow = GameObject.FindGameObjectsWithTag("Circle").First(c => c.GetComponent<Circle>().type == 0 && !c.GetComponent<Circle>().pooled);
-        HitBird(yellow);
+        HitBird(YellowInPlay().gameObject);
         Assert.True(Bird.score > 0);
         Assert.Equal(0, DataScript.highScore);
     }
@@ -308,6 +307,25 @@ public class RoundTests : GameTest
         Assert.False(PanelInGame.gameOver);
         Assert.NotNull(kept);
         Assert.True(faded == null, "with specialties off the power-up fades away");
+    }
+
+    [Fact]
+    public void ACircleIsStillPlacedWhenTheRowAtTheTopIsFull()
+    {
+        // The hawk's circles fall only while it flies: left untouched, they fill the row at the top.
+        ToMenu(() => { DataScript.unlockedBirds.Add(123); DataScript.selectedBirdID = 123; });
+        Play("Button Classic");
+        Assert.Equal(DataScript.Ability.LinkedMovement, DataScript.instance.currentBird.ability);
+        int created = Bird.createdCircleCount;
+        var steps = System.Threading.Tasks.Task.Run(() =>
+        {
+            for (int pos = -85; pos <= 85; pos += 9)
+                ((GameObject)UnityEngine.Object.Instantiate(Bird.yellowCircleInstance)).GetComponent<Circle>().posInt = pos;
+            Engine.Run(4);
+        });
+        Assert.True(steps.Wait(TimeSpan.FromMinutes(1)), "a frame never ended");
+        Assert.True(Bird.createdCircleCount > created);
+        Assert.False(PanelInGame.gameOver);
     }
 
     [Fact]

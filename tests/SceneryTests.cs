@@ -46,13 +46,13 @@ public class SceneryTests : GameTest
     public void StagePaletteFollowsTheLevelAndHazardModeHasItsOwn()
     {
         ToMenu(() => { DataScript.highScore = 50; DataScript.highScoreTimer = 50; });
-        Click("Button Single Player"); Engine.Run(1); Click("Button Hazard"); Engine.Run(1);
+        Click("Button Single Player"); Engine.Run(1); Click("Button Hazard"); RunClearOfCircles(1);
         Leaf leaf = DataScript.leafScript;
         leaf.level = 2; ColorScript.instance.ChangeColor();
         Assert.Equal(12, (int)ColorScript.instance.index);
         leaf.level = 5; ColorScript.instance.ChangeColor();
         Assert.Equal(4, (int)ColorScript.instance.index);
-        Engine.Run(1);
+        RunClearOfCircles(1);
         Same(ColorScript.instance.palettes[4].mountains, Col("Mountain Row 0"));
         Same(ColorScript.instance.palettes[4].rock, Col("Rock"));
         Assert.DoesNotContain("Exception", Printed);
@@ -117,7 +117,7 @@ public class SceneryTests : GameTest
     public void EdgeArrowShowsWhenTheBirdNearsAnEdge()
     {
         ToMenu();
-        Click("Button Single Player"); Engine.Run(1); Click("Button Classic"); Engine.Run(1);
+        Click("Button Single Player"); Engine.Run(1); Click("Button Classic"); RunClearOfCircles(1);
         Transform leaf = Find("Leaf").transform;
         GameObject arrow = Find("Indicator");
         float right = Camera.main.ScreenToWorldPoint(new Vector3(Screen.width, 0, 0)).x;

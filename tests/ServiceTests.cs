@@ -17,23 +17,11 @@ public class ServiceTests : GameTest
     static GameObject Tag(GameObject avatar, bool rematch) => rematch ? avatar.GetComponent<Avatar>().rematchTag : avatar.GetComponent<Avatar>().disconnectedTag;
     static bool Wreath(string avatar) => Find(avatar).transform.GetChild(0).GetComponent<Image>().enabled;
 
-    // A yellow circle falls through the ground: the round ends (if it hasn't yet).
-    static void MissACircle()
-    {
-        if (PanelInGame.gameOver) return;
-        Vector3 ground = Find("Ground").transform.position;
-        Circle c = GameObject.FindGameObjectsWithTag("Circle").Select(g => g.GetComponent<Circle>()).First(x => x.type == 0 && !x.die);
-        c.transform.position = ground; Engine.Run(0.1f);
-        c.transform.position = ground + Vector3.down * 3; Engine.Run(0.1f);
-        Assert.True(PanelInGame.gameOver);
-        Engine.Run(1.5f); // the results panel takes clicks once it is up
-    }
-
     // A yellow circle meets the bird: caught.
     static void CatchACircle()
     {
         int score = DataScript.leafScript.score;
-        Circle c = GameObject.FindGameObjectsWithTag("Circle").Select(g => g.GetComponent<Circle>()).First(x => x.type == 0 && !x.die && !x.caughtByMe && !x.caughtByOpponent);
+        Circle c = YellowInPlay();
         c.transform.position = Find("Leaf").transform.position; Engine.Run(1);
         Assert.True(DataScript.leafScript.score > score);
     }
