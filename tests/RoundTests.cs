@@ -323,7 +323,8 @@ public class RoundTests : GameTest
                 ((GameObject)UnityEngine.Object.Instantiate(Bird.yellowCircleInstance)).GetComponent<Circle>().posInt = pos;
             Engine.Run(4);
         });
-        Assert.True(steps.Wait(TimeSpan.FromMinutes(1)), "a frame never ended");
+        Assert.True(System.Threading.SpinWait.SpinUntil(() => steps.IsCompleted, TimeSpan.FromMinutes(1)), "a frame never ended");
+        Assert.Null(steps.Exception);
         Assert.True(Bird.createdCircleCount > created);
         Assert.False(PanelInGame.gameOver);
     }
