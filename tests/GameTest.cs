@@ -82,7 +82,7 @@ public abstract class GameTest : IDisposable
     /// follows the clock-seeded draws, and the untouched bird hovers where they fall).
     protected static void RunClearOfCircles(float seconds)
     {
-        for (int i = 0; i < seconds * 60; i++)
+        for (int i = 0, n = (int)Math.Round(seconds / Engine.frameTime); i < n; i++)
         {
             foreach (var c in GameObject.FindGameObjectsWithTag("Circle"))
                 if (Vector3.Distance(c.transform.position, DataScript.leafScript.transform.position) < 3) c.transform.position += Vector3.up * 20;
