@@ -172,11 +172,10 @@ public class ButtonBonus : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
                         if (Analytics.gua != null)
                         {
                             // TotalTime is read as seconds and printed as HH:MM:SS; for example
-                            // 3725 becomes "01:02:05". Hours past 23 wrap, because TimeSpan.Hours
-                            // drops whole days.
+                            // 3725 becomes "01:02:05". Whole days are counted in the hours.
                             System.TimeSpan t = System.TimeSpan.FromSeconds(PlayerPrefs.GetInt("TotalTime"));
                             string temp = string.Format("{0:D2}:{1:D2}:{2:D2}",
-                                                        t.Hours,
+                                                        (int)t.TotalHours,
                                                         t.Minutes,
                                                         t.Seconds);
 
@@ -209,7 +208,7 @@ public class ButtonBonus : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
                         {
                             System.TimeSpan t = System.TimeSpan.FromSeconds(PlayerPrefs.GetInt("TotalTime"));
                             string temp = string.Format("{0:D2}:{1:D2}:{2:D2}",
-                                                        t.Hours,
+                                                        (int)t.TotalHours,
                                                         t.Minutes,
                                                         t.Seconds);
 
@@ -280,7 +279,7 @@ public class ButtonBonus : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
                         {
                             System.TimeSpan t = System.TimeSpan.FromSeconds(PlayerPrefs.GetInt("TotalTime"));
                             string temp = string.Format("{0:D2}:{1:D2}:{2:D2}",
-                                                        t.Hours,
+                                                        (int)t.TotalHours,
                                                         t.Minutes,
                                                         t.Seconds);
 

@@ -31,14 +31,14 @@ IPointerExitHandler {
 		} else if (type == 3) {
 
 			string email = "support@studio.example";
-			string subject = "'Soar' Support Request";
-			// Only the body is URL-escaped; the subject is passed as written.
+			string subject = WWW.EscapeURL("'Soar' Support Request").Replace("+", "%20");
+			// Spaces go as %20: mail clients show a form-style '+' as it is.
 			string body = WWW.EscapeURL(
 				"The information below is anonymous. Please don't delete it." 
 				+	"\n\nGame Version: " + GameObject.FindGameObjectWithTag("Analytics").GetComponent<Analytics>().appVersion 
 				+	"\nSupport ID: " + PlayerPrefs.GetString("GoogleUniversalAnalytics_clientID") 
 				+	"\nDevice Model: " + SystemInfo.deviceModel + "\nDevice OS: " + SystemInfo.operatingSystem
-				+	"\n\n");
+				+	"\n\n").Replace("+", "%20");
 
 			Application.OpenURL("mailto:" + email + "?subject=" + subject + "&body=" + body);
 

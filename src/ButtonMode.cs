@@ -142,7 +142,7 @@ public void OnPointerExit(PointerEventData eventData)
 			}).id;
 		} else {
 			imageColorTweenID = LeanTween.color(buttonImage.GetComponent<RectTransform>(), 
-			ColorScript.vanilla, 0.2f).setIgnoreTimeScale(true).id;
+			classicModeButton ? ColorScript.yellow : ColorScript.vanilla, 0.2f).setIgnoreTimeScale(true).id;
 		}
 		
 	}

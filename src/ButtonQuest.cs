@@ -141,11 +141,13 @@ void ProcessRewardData(byte[] rewardData)
 		BinaryFormatter bf = new BinaryFormatter();
 		// The binder only lets RewardData be deserialized and throws for any other type name.
 		bf.Binder = new RewardDataBinder();
-		FileStream file = File.Open(Application.persistentDataPath + "/RewardData.fg", FileMode.Open);
-		RewardData data = (RewardData) bf.Deserialize(file);
-		file.Close();
+		RewardData data;
+		using(FileStream file = File.Open(Application.persistentDataPath + "/RewardData.fg", FileMode.Open))
+		{
+			data = (RewardData) bf.Deserialize(file);
+		}
 
-		// A payload that cannot be deserialized throws here, so no coins are credited and the file
+		// A payload that cannot be deserialized throws above, so no coins are credited and the file
 		// is left behind.
 		DataScript.instance.EarnCoin(data.rewardAmount, true);
 		Debug.Log("Got the reward for the quest. " + "Rewarded Points: " + data.rewardAmount);

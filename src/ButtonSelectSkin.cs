@@ -87,11 +87,11 @@ public class ButtonSelectSkin : MonoBehaviour, IPointerEnterHandler, IPointerExi
             // exists, so reselecting the same skin is not counted.
             if (DataScript.selectedBirdIndex != birdIndex && Analytics.gua != null)
             {
-                // TotalTime seconds formatted as hh:mm:ss, e.g. 3725 becomes 01:02:05;
-                // TimeSpan.Hours wraps at 24, so whole days are dropped.
+                // TotalTime seconds formatted as hh:mm:ss, e.g. 3725 becomes 01:02:05; whole days
+                // are counted in the hours.
                 TimeSpan selectedTime = TimeSpan.FromSeconds(PlayerPrefs.GetInt("TotalTime"));
                 string totalTimeString = string.Format("{0:D2}:{1:D2}:{2:D2}",
-                    selectedTime.Hours,
+                    (int)selectedTime.TotalHours,
                     selectedTime.Minutes,
                     selectedTime.Seconds);
                 Analytics.gua.sendEventHit("Select Bird Ver: " + Analytics.gua.appVersion,

@@ -580,6 +580,7 @@ public class Circle : MonoBehaviour {
 							}
 						}
 					}
+					posInt = randInt;
 				}
 				if (leafScript == null && leaf != null) {
 					leafScript = leaf.GetComponent<Leaf> ();

@@ -190,6 +190,10 @@ public class GiftBox : MonoBehaviour {
 
 	void OnMouseUp()
 	{
+		// A reveal mid-drag has thrown the box already.
+		if(giftRevealed)
+			return;
+
 		dragTime = 0;
 		// Spins the box against its throw direction.
 		myRigidbody.AddTorque(Mathf.Sign(lastSpeed.x) * -150);

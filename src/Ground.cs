@@ -211,11 +211,11 @@ public class Ground : MonoBehaviour {
 
 		if (Analytics.gua != null) 
 		{
-			// TotalTime only accumulates while Analytics.gua exists. TimeSpan.Hours leaves out
-			// whole days. For example, 3725 s is shown as "01:02:05".
+			// TotalTime only accumulates while Analytics.gua exists. Whole days are counted in the
+			// hours. For example, 3725 s is shown as "01:02:05".
 			PlayerPrefs.SetInt ("TotalTime", PlayerPrefs.GetInt ("TotalTime") + Mathf.RoundToInt (leafScript.time));
 			TimeSpan timeSpan = TimeSpan.FromSeconds (PlayerPrefs.GetInt ("TotalTime"));
-			string timeText = string.Format ("{0:D2}:{1:D2}:{2:D2}", timeSpan.Hours, timeSpan.Minutes, timeSpan.Seconds);
+			string timeText = string.Format ("{0:D2}:{1:D2}:{2:D2}", (int)timeSpan.TotalHours, timeSpan.Minutes, timeSpan.Seconds);
 			Analytics.gua.sendEventHit ("Game Over Ver: " + Analytics.gua.appVersion, "Score (" + DataScript.gameMode.ToString () + ")", "Time: " + timeText + " | Score: " + leafScript.score + " | Best: " + DataScript.highScore + " | Rounds: " + DataScript.roundCount + " | Round Time: " + Mathf.RoundToInt (leafScript.time) + " s", 1);
 		}
 

@@ -16,7 +16,7 @@ public class InboxCounter : MonoBehaviour {
 	Transform myTransform;
 	Vector3 orgSca;
 
-	void Start() {
+	void Awake() {
 		myTransform = transform;
 		orgSca = myTransform.localScale;
 		// Starts collapsed in X and Y; orgSca remembers the authored scale that SwitchOn grows
@@ -68,7 +68,8 @@ public class InboxCounter : MonoBehaviour {
 	public void SetInvitationCount(int count) {
 
 
-		// SetInvitationCount may run before Start, so the text component is fetched on demand.
+		// SetInvitationCount may run before Awake (on a counter not yet active), so the text
+		// component is fetched on demand.
 		if (inboxCounterTextComponent == null) {
 			inboxCounterTextComponent = inboxCounterText.GetComponent<TextMeshProUGUI>();
 		}

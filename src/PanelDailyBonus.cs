@@ -67,7 +67,7 @@ public class PanelDailyBonus : MonoBehaviour
         if (Analytics.gua != null)
         {
             System.TimeSpan timeSpan = System.TimeSpan.FromSeconds(PlayerPrefs.GetInt("TotalTime"));
-            string timeText = string.Format("{0:D2}:{1:D2}:{2:D2}", timeSpan.Hours, timeSpan.Minutes, timeSpan.Seconds);
+            string timeText = string.Format("{0:D2}:{1:D2}:{2:D2}", (int)timeSpan.TotalHours, timeSpan.Minutes, timeSpan.Seconds);
             Analytics.gua.sendEventHit("Bonus Ver: " + Analytics.gua.appVersion, "Collected Daily Bonus", "Game Time: " + timeText + " | Day: " + DataScript.consecutiveDays + " | Reward: " + coinAmount, 1);
         }
 

@@ -135,6 +135,8 @@ public class PanelEarnBonus : MonoBehaviour
                 DataScript.baccaratInstalled = true;
                 DataScript.instance.EarnCoin(250, true);
             }
+            if (DataScript.blackjackInstalled) gameCount++;
+            if (DataScript.baccaratInstalled) gameCount++;
 
             Debug.Log(gameCount + " Example Studio apps are installed.");
             CheckForAvailableBonuses();

@@ -462,6 +462,7 @@ public class PanelInGame : MonoBehaviour {
 
         if (bonusIndex == -1)
         {
+            UnityEngine.Random.seed = (int)(DateTime.Now.Ticks);
             return;
         }
 

@@ -97,10 +97,10 @@ public class PanelShop : MonoBehaviour
 			Camera.main.GetComponent<MainCamera>().Blur(false);
 			if (Analytics.gua != null)
 			{
-				// Stored total time is formatted as hh:mm:ss. Hours holds only 0 to 23, so whole
-				// days are dropped; 90061 s gives 01:01:01.
+				// Stored total time is formatted as hh:mm:ss, whole days counted in the hours; 90061 s
+				// gives 25:01:01.
 				TimeSpan t = TimeSpan.FromSeconds(PlayerPrefs.GetInt("TotalTime"));
-				string totalTime = string.Format("{0:D2}:{1:D2}:{2:D2}", t.Hours, t.Minutes, t.Seconds);
+				string totalTime = string.Format("{0:D2}:{1:D2}:{2:D2}", (int)t.TotalHours, t.Minutes, t.Seconds);
 				Analytics.gua.sendEventHit("Shop Ver: " + Analytics.gua.appVersion, "Checked out shop.", "Game Time: " + totalTime + " | Shop Time: " + (Time.time - shopTime) + " s", 1);
 			}
 			GetComponent<GraphicRaycaster>().enabled = false;

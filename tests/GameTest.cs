@@ -117,6 +117,14 @@ public abstract class GameTest : IDisposable
         Engine.Run(1.5f); // the results panel takes clicks once it is up
     }
 
+    /// Runs the steps on a task bounded by a minute of wall-clock time: a frame that never ends fails the test.
+    protected static void WithinAMinute(Action steps)
+    {
+        var task = System.Threading.Tasks.Task.Run(steps);
+        Assert.True(System.Threading.SpinWait.SpinUntil(() => task.IsCompleted, TimeSpan.FromMinutes(1)), "a frame never ended");
+        Assert.Null(task.Exception);
+    }
+
     public void Dispose()
     {
         Engine.Reset();

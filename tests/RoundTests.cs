@@ -74,7 +74,9 @@ public class RoundTests : GameTest
         string Directive() => Find("Directive").GetComponent<TextMeshPro>().text;
         var first = GameObject.FindGameObjectsWithTag("Circle").Single(c => c.GetComponent<Circle>().firstCircle);
         Assert.Contains("this circle", Directive());
-        HitBird(first, () => Directive().Contains("this one"));
+        // The next step respawns the circle 4 units aside of the bird, here between x -1 and 0.
+        Bird.transform.position = new Vector3(-0.5f, Bird.transform.position.y, 0);
+        WithinAMinute(() => HitBird(first, () => Directive().Contains("this one")));
         Assert.Contains("Now catch", Directive());
         Engine.Run(1);
         HitBird(first, () => Directive().Contains("Avoid"));
@@ -317,14 +319,12 @@ public class RoundTests : GameTest
         Play("Button Classic");
         Assert.Equal(DataScript.Ability.LinkedMovement, DataScript.instance.currentBird.ability);
         int created = Bird.createdCircleCount;
-        var steps = System.Threading.Tasks.Task.Run(() =>
+        WithinAMinute(() =>
         {
             for (int pos = -85; pos <= 85; pos += 9)
                 ((GameObject)UnityEngine.Object.Instantiate(Bird.yellowCircleInstance)).GetComponent<Circle>().posInt = pos;
             Engine.Run(4);
         });
-        Assert.True(System.Threading.SpinWait.SpinUntil(() => steps.IsCompleted, TimeSpan.FromMinutes(1)), "a frame never ended");
-        Assert.Null(steps.Exception);
         Assert.True(Bird.createdCircleCount > created);
         Assert.False(PanelInGame.gameOver);
     }

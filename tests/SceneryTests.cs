@@ -209,8 +209,10 @@ public class SceneryTests : GameTest
         Assert.Equal(1f, shop.GetComponent<CanvasGroup>().alpha);
 
         Click("Button Paint CYAN");
+        Click("Button Paint OCEAN");
+        Click("Button Paint CYAN");   // picked again, it shows as picked again
         Assert.True(po.images[1].activeSelf);
-        Assert.False(po.images[0].activeSelf);
+        Assert.False(po.images[0].activeSelf || po.images[2].activeSelf);
         var tex = (Texture2D)po.leafTexture.GetComponent<SpriteRenderer>().material.mainTexture;
         Vector3 at = Camera.main.WorldToScreenPoint(po.leafTexture.transform.position);
         Input.Hold(new Vector2(at.x, at.y)); Engine.Run(0.1f); Input.Release(); Engine.Step();
