@@ -63,7 +63,7 @@ public abstract class PlayerTest : GameTest
 
 }
 
-/// Jobs 13-18: coins on screen, the earn panel, offer banners, the skin shop, the daily bonus and
+/// Coins on screen, the earn panel, offer banners, the skin shop, the daily bonus and
 /// objectives; and the coin and objective rules of DataScript they rest on.
 public class EconomyTests : PlayerTest
 {

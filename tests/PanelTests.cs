@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// Jobs 19-23: the gift, settings and sound, the rate prompt, the info panels and sharing.
+/// The gift, settings and sound, the rate prompt, the info panels and sharing.
 public class PanelTests : PlayerTest
 {
     // ---------------------------------------------------------------- 19 gift

@@ -8,7 +8,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// Jobs 2-12: save and load, the rounds (tutorial, Classic, Timer, Hazard, Free), power-ups, stages, abilities,
+/// Save and load, the rounds (tutorial, Classic, Timer, Hazard, Free), power-ups, stages, abilities,
 /// pause and quit, and what follows a round, played from the menu as a player would.
 public class RoundTests : GameTest
 {

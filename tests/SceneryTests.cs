@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// Jobs 29 (colours and scenery), 31 (letter spacing) and 32 (old paint shop).
+/// Colours and scenery, letter spacing and the old paint shop.
 public class SceneryTests : GameTest
 {
     static Color Col(string name) => Find(name).GetComponent<SpriteRenderer>().color;
@@ -149,7 +149,7 @@ public class SceneryTests : GameTest
         TMP_Text info = Find("Info").GetComponent<TMP_Text>();
         Engine.Run(0.35f);
         Assert.Equal(1f, info.color.a, 1);
-        // The fade-in completes, then the pulse toward 0.2 loops (issue 8, slip 12).
+        // The fade-in completes, then the pulse toward 0.2 loops.
         Engine.Run(0.7f);
         Assert.Equal(0.2f, info.color.a, 1);
         Engine.Run(0.7f);

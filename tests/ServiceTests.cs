@@ -8,7 +8,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// Jobs 24-28 and 30 (game service, match, chat, rematch, toasts and rank) and the Fyber offer wall.
+/// The game service, match, chat, rematch, toasts and rank, and the Fyber offer wall.
 public class ServiceTests : GameTest
 {
     static string Text(string name) => Find(name).GetComponentInChildren<TMP_Text>().text;
@@ -195,7 +195,7 @@ public class ServiceTests : GameTest
         Assert.True(Tag(Find("Opponent Avatar"), false).activeSelf);
         Assert.Equal(" ", DataScript.opponentScore.text);
         Assert.True(DataScript.currentOpponentMovement.die);
-        // A late finish message after leaving reads the " " score as 0 (issue 8, slip 11).
+        // A late finish message after leaving reads the " " score as 0.
         Opponent((byte)'F');
         Assert.DoesNotContain("Exception", Printed);
         Assert.Equal("It's a Tie!", Text("Game Over"));
