@@ -1703,9 +1703,9 @@ public class Leaf : MonoBehaviour
     /// Exit handling for water that also resets inWater, re-enables the trail and throws drops. No
     /// trigger callback in this class starts it.
     /// </summary>
-    IEnumerator OnTriggerExitAsync(Collider2D clsn)
+    IEnumerator OnTriggerExitAsync(Collider2D other)
     {
-        if (clsn.gameObject.tag == "Water" && inWater)
+        if (other.gameObject.tag == "Water" && inWater)
         {
             inWater = false;
             SetTrail(0.3f, 0, 0);
@@ -1824,14 +1824,14 @@ public class Leaf : MonoBehaviour
     /// whole method is passed to GainScore once at the end, so level-ups and best-score checks see
     /// every bonus added here.
     /// </summary>
-    IEnumerator OnTriggerEnterAsync(Collider2D clsn)
+    IEnumerator OnTriggerEnterAsync(Collider2D other)
     {
         Call();
 
         int scoreInitial = score;
-        Vector3 collisionPos = clsn.gameObject.transform.position;
+        Vector3 collisionPos = other.gameObject.transform.position;
 
-        if (clsn.gameObject.tag == "BigExplosion" && !PanelInGame.gameOver)
+        if (other.gameObject.tag == "BigExplosion" && !PanelInGame.gameOver)
         {
             // Hit-stop: time scale drops to 0.02, and Update eases it back using real time.
             Time.timeScale = 0.02f;
@@ -1846,27 +1846,27 @@ public class Leaf : MonoBehaviour
                         myCloneShield.SetActive(false);
                     });
 
-                CreateExplosion(8, clsn.gameObject.transform.position, null, 1);
-                clsn.gameObject.GetComponent<Circle>().Reset();
+                CreateExplosion(8, other.gameObject.transform.position, null, 1);
+                other.gameObject.GetComponent<Circle>().Reset();
             }
             else
-                ground.GetComponent<Ground>().GameOver(clsn.gameObject);
+                ground.GetComponent<Ground>().GameOver(other.gameObject);
         }
 
         // A circle already dying, or already caught by the bird, is ignored. This prevents double
         // scoring when two triggers fire for one circle.
-        if (clsn.gameObject.tag == "Circle" && !clsn.gameObject.GetComponent<Circle>().die && !clsn.gameObject.GetComponent<Circle>().caughtByMe)
+        if (other.gameObject.tag == "Circle" && !other.gameObject.GetComponent<Circle>().die && !other.gameObject.GetComponent<Circle>().caughtByMe)
         {
-            Camera.main.GetComponent<Camera>().backgroundColor = Color.Lerp(Camera.main.GetComponent<Camera>().backgroundColor, clsn.gameObject.GetComponent<SpriteRenderer>().color, 0.6f);
+            Camera.main.GetComponent<Camera>().backgroundColor = Color.Lerp(Camera.main.GetComponent<Camera>().backgroundColor, other.gameObject.GetComponent<SpriteRenderer>().color, 0.6f);
 
-            GameObject thisCircle = clsn.gameObject;
+            GameObject thisCircle = other.gameObject;
             Circle thisCircleScript = thisCircle.GetComponent<Circle>();
 
-            CreateCircleRemainings(thisCircle.transform.position, clsn.gameObject);
+            CreateCircleRemainings(thisCircle.transform.position, other.gameObject);
             Shake(0.5f, 0.3f);
             Time.timeScale = 0.02f;
 
-            if (thisCircleScript.type == 0 && !clsn.gameObject.GetComponent<Circle>().die) // Circle Type: NORMAL
+            if (thisCircleScript.type == 0 && !other.gameObject.GetComponent<Circle>().die) // Circle Type: NORMAL
             {
                 collectedCoins += 1;
                 DataScript.instance.FireEvent("collect", 1);
@@ -1884,7 +1884,7 @@ public class Leaf : MonoBehaviour
                 hitTimer = 0;
                 hitCount++;
 
-                CreateExplosion(1, thisCircle.transform.position, clsn.gameObject, 1);
+                CreateExplosion(1, thisCircle.transform.position, other.gameObject, 1);
                 if (iced)
                     Sound.instance.PlayIceSound();
                 Shake(0.75f + 0.1f * hitCount, 0.2f);
@@ -1933,7 +1933,7 @@ public class Leaf : MonoBehaviour
                     score += 1;
                 }
                 // A catch below y = -4.76 is at the water's edge.
-                if (clsn.gameObject.transform.position.y < -4.76f)
+                if (other.gameObject.transform.position.y < -4.76f)
                 {
                     AddNewLog("Just In Time! <b>+1</b>");
                     DataScript.instance.FireEvent("justInTime", 1);
@@ -1994,7 +1994,7 @@ public class Leaf : MonoBehaviour
                     myScoreRT.localScale = new Vector3(1.75f, 1.75f, 1f);
                 }
 
-                CreatePlus(hitCount * multiplyCounter * diveFactor, clsn.gameObject.transform.position, hitCount, multiplyCounter * diveFactor);
+                CreatePlus(hitCount * multiplyCounter * diveFactor, other.gameObject.transform.position, hitCount, multiplyCounter * diveFactor);
                 // A new record combo announces "Best Combo" at most once per combo. It is skipped
                 // if a log already shows it, on the first hit and during the first play.
                 if (hitCount > DataScript.bestCombo)
@@ -2029,12 +2029,12 @@ public class Leaf : MonoBehaviour
                 }
 
                 redCircleCount++;
-                clsn.gameObject.GetComponent<Circle>().Reset();
+                other.gameObject.GetComponent<Circle>().Reset();
 
                 if (Social.localUser.authenticated)
                     PlayGamesPlatform.Instance.Events.IncrementEvent("PLAY_GAMES_EVENT_ID_1", 1);
             }
-            else if (thisCircleScript.type == 1 && !clsn.gameObject.GetComponent<Circle>().die && !PanelInGame.gameOver) // Circle Type: FAIL
+            else if (thisCircleScript.type == 1 && !other.gameObject.GetComponent<Circle>().die && !PanelInGame.gameOver) // Circle Type: FAIL
             {
                 // The tutorial's first red circle is never fatal. It is sent back above the screen
                 // at a random X inside 1 unit of the edges, and the method ends before any scoring
@@ -2077,12 +2077,12 @@ public class Leaf : MonoBehaviour
                     {
                         Sound.instance.PlayIceSound();
                         score += 5 * multiplyCounter;
-                        CreatePlus(5 * multiplyCounter, clsn.gameObject.transform.position, 5, multiplyCounter);
+                        CreatePlus(5 * multiplyCounter, other.gameObject.transform.position, 5, multiplyCounter);
                     }
 
-                    CreateExplosion(8, clsn.gameObject.transform.position, null, 1);
+                    CreateExplosion(8, other.gameObject.transform.position, null, 1);
                     Sound.instance.PlayPopSound(hitCount);
-                    clsn.gameObject.GetComponent<Circle>().Reset();
+                    other.gameObject.GetComponent<Circle>().Reset();
                 }
                 else
                 {
@@ -2091,18 +2091,18 @@ public class Leaf : MonoBehaviour
                     if (IsAbility(DataScript.Ability.BombOrDeath) && UnityEngine.Random.Range(0, 2) == 0)
                     {
                         thisCircleScript.type = 15;
-                        StartCoroutine(OnTriggerEnterAsync(clsn));
+                        StartCoroutine(OnTriggerEnterAsync(other));
                         yield break;
                     }
                     else
                     {
                         CreateExplosion(6, thisCircle.transform.position, null, 1);
-                        ground.GetComponent<Ground>().GameOver(clsn.gameObject);
-                        clsn.gameObject.GetComponent<Circle>().Reset();
+                        ground.GetComponent<Ground>().GameOver(other.gameObject);
+                        other.gameObject.GetComponent<Circle>().Reset();
                     }
                 }
             }
-            else if (thisCircleScript.type == 2 && !clsn.gameObject.GetComponent<Circle>().die) // Circle Type: GOLD
+            else if (thisCircleScript.type == 2 && !other.gameObject.GetComponent<Circle>().die) // Circle Type: GOLD
             {
                 Sound.instance.PlaySound(7);
 
@@ -2114,14 +2114,14 @@ public class Leaf : MonoBehaviour
                     myScoreRT = myScore.GetComponent<RectTransform>();
                     myScoreRT.localScale = new Vector3(1.75f, 1.75f, 1f);
                 }
-                CreatePlus(25 * multiplyCounter * diveFactor, clsn.gameObject.transform.position, 25, multiplyCounter * diveFactor);
+                CreatePlus(25 * multiplyCounter * diveFactor, other.gameObject.transform.position, 25, multiplyCounter * diveFactor);
                 goldCircleCount++;
-                clsn.gameObject.GetComponent<Circle>().Reset();
+                other.gameObject.GetComponent<Circle>().Reset();
 
                 if (Social.localUser.authenticated)
                     PlayGamesPlatform.Instance.Events.IncrementEvent("PLAY_GAMES_EVENT_ID_2", 1);
             }
-            else if (thisCircleScript.type == 3 && !clsn.gameObject.GetComponent<Circle>().die) // Circle Type: DOUBLE
+            else if (thisCircleScript.type == 3 && !other.gameObject.GetComponent<Circle>().die) // Circle Type: DOUBLE
             {
                 // A double circle loses one life per hit, or two while the longer power-up (11) is
                 // active. It scores like a normal catch only at zero lives; otherwise it just
@@ -2149,8 +2149,8 @@ public class Leaf : MonoBehaviour
                     hitTimer = 0;
                     hitCount++;
 
-                    CreateExplosion(0, thisCircle.transform.position, clsn.gameObject, 1);
-                    CreateExplosion(1, thisCircle.transform.position, clsn.gameObject, 1);
+                    CreateExplosion(0, thisCircle.transform.position, other.gameObject, 1);
+                    CreateExplosion(1, thisCircle.transform.position, other.gameObject, 1);
                     if (iced)
                         Sound.instance.PlayIceSound();
                     Shake(0.75f + 0.1f * hitCount, 0.2f);
@@ -2184,7 +2184,7 @@ public class Leaf : MonoBehaviour
                         DataScript.instance.FireEvent("kamikaze", 1);
                         score += 1;
                     }
-                    if (clsn.gameObject.transform.position.y < -4.76f)
+                    if (other.gameObject.transform.position.y < -4.76f)
                     {
                         AddNewLog("Just In Time! <b>+1</b>");
                         DataScript.instance.FireEvent("justInTime", 1);
@@ -2238,7 +2238,7 @@ public class Leaf : MonoBehaviour
                         myScoreRT.localScale = new Vector3(1.75f, 1.75f, 1f);
                     }
 
-                    CreatePlus(hitCount * multiplyCounter * diveFactor, clsn.gameObject.transform.position, hitCount, multiplyCounter * diveFactor);
+                    CreatePlus(hitCount * multiplyCounter * diveFactor, other.gameObject.transform.position, hitCount, multiplyCounter * diveFactor);
                     if (hitCount > DataScript.bestCombo)
                     {
                         if (hitCount > 1 && !DataScript.firstTimePlaying)
@@ -2270,17 +2270,17 @@ public class Leaf : MonoBehaviour
                         DataScript.bestCombo = hitCount;
                     }
 
-                    clsn.gameObject.GetComponent<Circle>().Reset();
+                    other.gameObject.GetComponent<Circle>().Reset();
                 }
                 else
                 {
-                    LeanTween.scale(clsn.gameObject, (Vector3.one * 1.8f), 0.25f).setEase(LeanTweenType.easeOutBack);
-                    LeanTween.color(clsn.gameObject, ColorScript.instance.palettes[(int)ColorScript.instance.index].circleYellow, 0.25f);
+                    LeanTween.scale(other.gameObject, (Vector3.one * 1.8f), 0.25f).setEase(LeanTweenType.easeOutBack);
+                    LeanTween.color(other.gameObject, ColorScript.instance.palettes[(int)ColorScript.instance.index].circleYellow, 0.25f);
                     Shake(0.75f + 0.1f * hitCount, 0.2f);
                     Sound.instance.PlayPopSound(hitCount);
                 }
             }
-            else if (thisCircleScript.type == 4 && !clsn.gameObject.GetComponent<Circle>().die && !PanelInGame.gameOver) // Circle Type: GUIDED
+            else if (thisCircleScript.type == 4 && !other.gameObject.GetComponent<Circle>().die && !PanelInGame.gameOver) // Circle Type: GUIDED
             {
                 if (iced || shield)
                 {
@@ -2300,57 +2300,57 @@ public class Leaf : MonoBehaviour
                     {
                         Sound.instance.PlayIceSound();
                         score += 5 * multiplyCounter;
-                        CreatePlus(5 * multiplyCounter, clsn.gameObject.transform.position, 5, multiplyCounter);
+                        CreatePlus(5 * multiplyCounter, other.gameObject.transform.position, 5, multiplyCounter);
                     }
 
                     Sound.instance.PlayPopSound(hitCount);
-                    CreateExplosion(8, clsn.gameObject.transform.position, null, 1);
-                    clsn.gameObject.GetComponent<Circle>().Reset();
+                    CreateExplosion(8, other.gameObject.transform.position, null, 1);
+                    other.gameObject.GetComponent<Circle>().Reset();
                 }
                 else
                 {
                     if (IsAbility(DataScript.Ability.BombOrDeath) && UnityEngine.Random.Range(0, 2) == 0)
                     {
                         thisCircleScript.type = 15;
-                        StartCoroutine(OnTriggerEnterAsync(clsn));
+                        StartCoroutine(OnTriggerEnterAsync(other));
                         yield break;
                     }
                     else
                     {
-                        ground.GetComponent<Ground>().GameOver(clsn.gameObject);
-                        clsn.gameObject.GetComponent<Circle>().Reset();
+                        ground.GetComponent<Ground>().GameOver(other.gameObject);
+                        other.gameObject.GetComponent<Circle>().Reset();
                     }
                 }
             }
             else if (thisCircleScript.type == 5) // Circle Type: BLACKER
             {
                 // Always defuses this type with no score. Code -30 shows "DEFUSED!".
-                CreateExplosion(8, clsn.gameObject.transform.position, null, 1);
+                CreateExplosion(8, other.gameObject.transform.position, null, 1);
                 Sound.instance.PlayPopSound(7);
                 CreatePlus(-30, thisCircle.transform.position, 1, 1);
-                clsn.gameObject.GetComponent<Circle>().Reset();
+                other.gameObject.GetComponent<Circle>().Reset();
             }
-            else if (thisCircleScript.type == 11 && !clsn.gameObject.GetComponent<Circle>().die) // Circle Type: LONGER
+            else if (thisCircleScript.type == 11 && !other.gameObject.GetComponent<Circle>().die) // Circle Type: LONGER
             {
-                CreateExplosion(3, thisCircle.transform.position, clsn.gameObject, 1);
-                CreateExplosion(4, thisCircle.transform.position, clsn.gameObject, 1);
+                CreateExplosion(3, thisCircle.transform.position, other.gameObject, 1);
+                CreateExplosion(4, thisCircle.transform.position, other.gameObject, 1);
                 DataScript.instance.FireEvent("powerUpLong", 1);
                 Sound.instance.PlaySound(20);
-                SetPowerUpBar(11, TextPosOnScreen(clsn.gameObject.transform.position));
+                SetPowerUpBar(11, TextPosOnScreen(other.gameObject.transform.position));
                 // The power-up lasts 10 s, or 15 s with PowerUpTimeLonger.
                 timeLeft11 = 10f * ((IsAbility(DataScript.Ability.PowerUpTimeLonger)) ? 1.5f : 1f);
-                clsn.gameObject.GetComponent<Circle>().Reset();
+                other.gameObject.GetComponent<Circle>().Reset();
             }
-            else if (thisCircleScript.type == 12 && !clsn.gameObject.GetComponent<Circle>().die) // Circle Type: SLOWER
+            else if (thisCircleScript.type == 12 && !other.gameObject.GetComponent<Circle>().die) // Circle Type: SLOWER
             {
-                CreateExplosion(3, thisCircle.transform.position, clsn.gameObject, 1);
-                CreateExplosion(4, thisCircle.transform.position, clsn.gameObject, 1);
+                CreateExplosion(3, thisCircle.transform.position, other.gameObject, 1);
+                CreateExplosion(4, thisCircle.transform.position, other.gameObject, 1);
                 DataScript.instance.FireEvent("powerUpSlow", 1);
                 // The slower power-up eases the time scale toward 0.75 through the priority chain
                 // in Update.
                 timeScaleTarget = 0.75f;
                 Sound.instance.PlaySound(20);
-                SetPowerUpBar(12, TextPosOnScreen(clsn.gameObject.transform.position));
+                SetPowerUpBar(12, TextPosOnScreen(other.gameObject.transform.position));
                 timeLeft12 = 10f * ((IsAbility(DataScript.Ability.PowerUpTimeLonger)) ? 1.5f : 1f);
 
                 LeanTween.cancel(slowEffect);
@@ -2375,34 +2375,34 @@ public class Leaf : MonoBehaviour
                     });
                 });
 
-                clsn.gameObject.GetComponent<Circle>().Reset();
+                other.gameObject.GetComponent<Circle>().Reset();
             }
-            else if (thisCircleScript.type == 13 && !clsn.gameObject.GetComponent<Circle>().die) // Circle Type: MAGNET
+            else if (thisCircleScript.type == 13 && !other.gameObject.GetComponent<Circle>().die) // Circle Type: MAGNET
             {
-                CreateExplosion(3, thisCircle.transform.position, clsn.gameObject, 1);
-                CreateExplosion(4, thisCircle.transform.position, clsn.gameObject, 1);
+                CreateExplosion(3, thisCircle.transform.position, other.gameObject, 1);
+                CreateExplosion(4, thisCircle.transform.position, other.gameObject, 1);
                 DataScript.instance.FireEvent("powerUpMagnet", 1);
                 Sound.instance.PlaySound(20);
-                SetPowerUpBar(13, TextPosOnScreen(clsn.gameObject.transform.position));
+                SetPowerUpBar(13, TextPosOnScreen(other.gameObject.transform.position));
                 timeLeft13 = 10f * ((IsAbility(DataScript.Ability.PowerUpTimeLonger)) ? 1.5f : 1f);
-                clsn.gameObject.GetComponent<Circle>().Reset();
+                other.gameObject.GetComponent<Circle>().Reset();
             }
-            else if (thisCircleScript.type == 14 && !clsn.gameObject.GetComponent<Circle>().die) // Circle Type: MULTIPLY
+            else if (thisCircleScript.type == 14 && !other.gameObject.GetComponent<Circle>().die) // Circle Type: MULTIPLY
             {
-                CreateExplosion(3, thisCircle.transform.position, clsn.gameObject, 1);
-                CreateExplosion(4, thisCircle.transform.position, clsn.gameObject, 1);
+                CreateExplosion(3, thisCircle.transform.position, other.gameObject, 1);
+                CreateExplosion(4, thisCircle.transform.position, other.gameObject, 1);
                 DataScript.instance.FireEvent("powerUpMultiply", 1);
                 Sound.instance.PlaySound(20);
-                SetPowerUpBar(14, TextPosOnScreen(clsn.gameObject.transform.position));
+                SetPowerUpBar(14, TextPosOnScreen(other.gameObject.transform.position));
                 timeLeft14 = 10f * ((IsAbility(DataScript.Ability.PowerUpTimeLonger)) ? 1.5f : 1f);
-                clsn.gameObject.GetComponent<Circle>().Reset();
+                other.gameObject.GetComponent<Circle>().Reset();
             }
-            else if (thisCircleScript.type == 15 && !clsn.gameObject.GetComponent<Circle>().die) // Circle Type: BOMB
+            else if (thisCircleScript.type == 15 && !other.gameObject.GetComponent<Circle>().die) // Circle Type: BOMB
             {
                 DataScript.instance.FireEvent("powerUpBomb", 1);
-                CreateExplosion(0, thisCircle.transform.position, clsn.gameObject, 1);
-                CreateExplosion(1, thisCircle.transform.position, clsn.gameObject, 1);
-                CreateExplosion(2, thisCircle.transform.position, clsn.gameObject, 1);
+                CreateExplosion(0, thisCircle.transform.position, other.gameObject, 1);
+                CreateExplosion(1, thisCircle.transform.position, other.gameObject, 1);
+                CreateExplosion(2, thisCircle.transform.position, other.gameObject, 1);
                 Shake(1.5f, 1f);
                 Sound.instance.PlaySound(20);
 
@@ -2464,20 +2464,20 @@ public class Leaf : MonoBehaviour
                     score += 1;
                 }
 
-                SetPowerUpBar(15, TextPosOnScreen(clsn.gameObject.transform.position));
+                SetPowerUpBar(15, TextPosOnScreen(other.gameObject.transform.position));
                 // A pooled bomb is already parked, so it is not reset a second time.
-                if (!clsn.gameObject.GetComponent<Circle>().pooled)
+                if (!other.gameObject.GetComponent<Circle>().pooled)
                 {
-                    clsn.gameObject.GetComponent<Circle>().Reset();
+                    other.gameObject.GetComponent<Circle>().Reset();
                 }
             }
-            else if (thisCircleScript.type == 16 && !clsn.gameObject.GetComponent<Circle>().die) // Circle Type: ICE
+            else if (thisCircleScript.type == 16 && !other.gameObject.GetComponent<Circle>().die) // Circle Type: ICE
             {
-                CreateExplosion(3, thisCircle.transform.position, clsn.gameObject, 1);
-                CreateExplosion(4, thisCircle.transform.position, clsn.gameObject, 1);
+                CreateExplosion(3, thisCircle.transform.position, other.gameObject, 1);
+                CreateExplosion(4, thisCircle.transform.position, other.gameObject, 1);
                 DataScript.instance.FireEvent("powerUpIce", 1);
                 Sound.instance.PlaySound(20);
-                SetPowerUpBar(16, TextPosOnScreen(clsn.gameObject.transform.position));
+                SetPowerUpBar(16, TextPosOnScreen(other.gameObject.transform.position));
                 // Ice bar time is 10 s but the timer drains at double speed, so the effect lasts
                 // about 5 s. The bar is set to 5 s to match.
                 timeLeft16 = 10f * ((IsAbility(DataScript.Ability.PowerUpTimeLonger)) ? 1.5f : 1f);
@@ -2487,12 +2487,12 @@ public class Leaf : MonoBehaviour
                     // Every circle in the scene is frozen, pooled ones included.
                     ball.GetComponent<Circle>().Ice();
                 }
-                clsn.gameObject.GetComponent<Circle>().Reset();
+                other.gameObject.GetComponent<Circle>().Reset();
             }
-            else if (thisCircleScript.type == 17 && !clsn.gameObject.GetComponent<Circle>().die) // Circle Type: 10-POINT
+            else if (thisCircleScript.type == 17 && !other.gameObject.GetComponent<Circle>().die) // Circle Type: 10-POINT
             {
-                CreateExplosion(3, thisCircle.transform.position, clsn.gameObject, 1);
-                CreateExplosion(4, thisCircle.transform.position, clsn.gameObject, 1);
+                CreateExplosion(3, thisCircle.transform.position, other.gameObject, 1);
+                CreateExplosion(4, thisCircle.transform.position, other.gameObject, 1);
                 DataScript.instance.FireEvent("powerUp10Point", 1);
                 score += 10 * multiplyCounter * diveFactor;
                 if (DataScript.matchInProgress)
@@ -2501,61 +2501,61 @@ public class Leaf : MonoBehaviour
                     myScoreRT = myScore.GetComponent<RectTransform>();
                     myScoreRT.localScale = new Vector3(1.75f, 1.75f, 1f);
                 }
-                CreatePlus(10 * multiplyCounter * diveFactor, clsn.gameObject.transform.position, 10, multiplyCounter*diveFactor);
+                CreatePlus(10 * multiplyCounter * diveFactor, other.gameObject.transform.position, 10, multiplyCounter*diveFactor);
                 Sound.instance.PlaySound(20);
-                clsn.gameObject.GetComponent<Circle>().Reset();
+                other.gameObject.GetComponent<Circle>().Reset();
             }
-            else if (thisCircleScript.type == 18 && !clsn.gameObject.GetComponent<Circle>().die) // Circle Type: SHIELD
+            else if (thisCircleScript.type == 18 && !other.gameObject.GetComponent<Circle>().die) // Circle Type: SHIELD
             {
-                CreateExplosion(3, thisCircle.transform.position, clsn.gameObject, 1);
-                CreateExplosion(4, thisCircle.transform.position, clsn.gameObject, 1);
+                CreateExplosion(3, thisCircle.transform.position, other.gameObject, 1);
+                CreateExplosion(4, thisCircle.transform.position, other.gameObject, 1);
                 DataScript.instance.FireEvent("powerUpShield", 1);
                 shield = true;
                 myShield.SetActive(true);
                 myCloneShield.SetActive(true);
                 LeanTween.cancel(myShield);
                 LeanTween.scale(myShield, Vector3.one * 2.1f, 0.7f).setEase(LeanTweenType.easeOutCubic);
-                SetPowerUpBar(18, TextPosOnScreen(clsn.gameObject.transform.position));
+                SetPowerUpBar(18, TextPosOnScreen(other.gameObject.transform.position));
 
                 Sound.instance.PlaySound(20);
-                clsn.gameObject.GetComponent<Circle>().Reset();
+                other.gameObject.GetComponent<Circle>().Reset();
             }
-            else if (thisCircleScript.type == 21 && !clsn.gameObject.GetComponent<Circle>().die) // Circle Type: EVIL EYE
+            else if (thisCircleScript.type == 21 && !other.gameObject.GetComponent<Circle>().die) // Circle Type: EVIL EYE
             {
-                CreateExplosion(3, thisCircle.transform.position, clsn.gameObject, 1);
-                CreateExplosion(4, thisCircle.transform.position, clsn.gameObject, 1);
+                CreateExplosion(3, thisCircle.transform.position, other.gameObject, 1);
+                CreateExplosion(4, thisCircle.transform.position, other.gameObject, 1);
                 if (Social.localUser.authenticated)
                     PlayGamesPlatform.Instance.Events.IncrementEvent("PLAY_GAMES_EVENT_ID_3", 1);
 
                 Sound.instance.PlaySound(20);
-                SetPowerUpBar(21, TextPosOnScreen(clsn.gameObject.transform.position));
+                SetPowerUpBar(21, TextPosOnScreen(other.gameObject.transform.position));
                 timeLeft21 = 10f * ((IsAbility(DataScript.Ability.PowerUpTimeLonger)) ? 1.5f : 1f);
-                clsn.gameObject.GetComponent<Circle>().Reset();
+                other.gameObject.GetComponent<Circle>().Reset();
             }
-            else if (thisCircleScript.type == 22 && !clsn.gameObject.GetComponent<Circle>().die) // Circle Type: BAD EYE
+            else if (thisCircleScript.type == 22 && !other.gameObject.GetComponent<Circle>().die) // Circle Type: BAD EYE
             {
-                CreateExplosion(3, thisCircle.transform.position, clsn.gameObject, 1);
-                CreateExplosion(4, thisCircle.transform.position, clsn.gameObject, 1);
+                CreateExplosion(3, thisCircle.transform.position, other.gameObject, 1);
+                CreateExplosion(4, thisCircle.transform.position, other.gameObject, 1);
                 if (Social.localUser.authenticated)
                     PlayGamesPlatform.Instance.Events.IncrementEvent("PLAY_GAMES_EVENT_ID_4", 1);
 
                 Sound.instance.PlaySound(20);
-                SetPowerUpBar(22, TextPosOnScreen(clsn.gameObject.transform.position));
+                SetPowerUpBar(22, TextPosOnScreen(other.gameObject.transform.position));
                 timeLeft22 = 10f * ((IsAbility(DataScript.Ability.PowerUpTimeLonger)) ? 1.5f : 1f);
-                clsn.gameObject.GetComponent<Circle>().Reset();
+                other.gameObject.GetComponent<Circle>().Reset();
             }
-            else if (thisCircleScript.type == 23 && !clsn.gameObject.GetComponent<Circle>().die) // Circle Type: EAGLE EYE
+            else if (thisCircleScript.type == 23 && !other.gameObject.GetComponent<Circle>().die) // Circle Type: EAGLE EYE
             {
-                CreateExplosion(3, thisCircle.transform.position, clsn.gameObject, 1);
-                CreateExplosion(4, thisCircle.transform.position, clsn.gameObject, 1);
+                CreateExplosion(3, thisCircle.transform.position, other.gameObject, 1);
+                CreateExplosion(4, thisCircle.transform.position, other.gameObject, 1);
                 if (Social.localUser.authenticated)
                     PlayGamesPlatform.Instance.Events.IncrementEvent("PLAY_GAMES_EVENT_ID_5", 1);
 
                 Sound.instance.PlaySound(20);
-                SetPowerUpBar(23, TextPosOnScreen(clsn.gameObject.transform.position));
+                SetPowerUpBar(23, TextPosOnScreen(other.gameObject.transform.position));
                 timeLeft23 = 10f * ((IsAbility(DataScript.Ability.PowerUpTimeLonger)) ? 1.5f : 1f);
                 SeeAll();
-                clsn.gameObject.GetComponent<Circle>().Reset();
+                other.gameObject.GetComponent<Circle>().Reset();
             }
         }
 
@@ -2566,21 +2566,21 @@ public class Leaf : MonoBehaviour
 
         // Trees sway in a damped swing based on world speed (1.5, 1, 0.5 of it, then 0). After
         // that they settle into an endless ±2.5 degree idle sway.
-        if (clsn.gameObject.name == "Tree")
+        if (other.gameObject.name == "Tree")
         {
-            LeanTween.cancel(clsn.gameObject);
-            clsn.gameObject.transform.eulerAngles = Vector3.zero;
-            LeanTween.rotate(clsn.gameObject, Vector3.back * myWorldVelocity.x * 1.5f, 0.25f).setEase(LeanTweenType.easeInOutSine).setOnComplete(() =>
+            LeanTween.cancel(other.gameObject);
+            other.gameObject.transform.eulerAngles = Vector3.zero;
+            LeanTween.rotate(other.gameObject, Vector3.back * myWorldVelocity.x * 1.5f, 0.25f).setEase(LeanTweenType.easeInOutSine).setOnComplete(() =>
             {
-                LeanTween.rotate(clsn.gameObject, Vector3.forward * myWorldVelocity.x * 1f, 0.25f).setEase(LeanTweenType.easeInOutSine).setOnComplete(() =>
+                LeanTween.rotate(other.gameObject, Vector3.forward * myWorldVelocity.x * 1f, 0.25f).setEase(LeanTweenType.easeInOutSine).setOnComplete(() =>
                 {
-                    LeanTween.rotate(clsn.gameObject, Vector3.back * myWorldVelocity.x * 0.5f, 0.25f).setEase(LeanTweenType.easeInOutSine).setOnComplete(() =>
+                    LeanTween.rotate(other.gameObject, Vector3.back * myWorldVelocity.x * 0.5f, 0.25f).setEase(LeanTweenType.easeInOutSine).setOnComplete(() =>
                     {
-                        LeanTween.rotate(clsn.gameObject, Vector3.zero, 0.25f).setEase(LeanTweenType.easeInOutSine).setOnComplete(() =>
+                        LeanTween.rotate(other.gameObject, Vector3.zero, 0.25f).setEase(LeanTweenType.easeInOutSine).setOnComplete(() =>
                         {
-                            LeanTween.rotate(clsn.gameObject, Vector3.back * 2.5f, 0.5f).setEase(LeanTweenType.easeInOutSine).setOnComplete(() =>
+                            LeanTween.rotate(other.gameObject, Vector3.back * 2.5f, 0.5f).setEase(LeanTweenType.easeInOutSine).setOnComplete(() =>
                             {
-                                LeanTween.rotate(clsn.gameObject, Vector3.forward * 2.5f, 1f).setEase(LeanTweenType.easeInOutSine).setLoopPingPong(-1);
+                                LeanTween.rotate(other.gameObject, Vector3.forward * 2.5f, 1f).setEase(LeanTweenType.easeInOutSine).setLoopPingPong(-1);
                             });
                         });
                     });
@@ -2592,28 +2592,28 @@ public class Leaf : MonoBehaviour
             sounds[1].PlayOneShot(treeSounds[UnityEngine.Random.Range(0, 2)]);
 
             treeParticles.particleSystem.startColor = ColorScript.instance.palettes[(int)ColorScript.instance.index].treeBody;
-            treeParticles.transform.position = clsn.gameObject.transform.position + Vector3.up * 0.95f;
+            treeParticles.transform.position = other.gameObject.transform.position + Vector3.up * 0.95f;
             treeParticles.particleSystem.Play();
         }
-        if (clsn.gameObject.tag == "Rock")
+        if (other.gameObject.tag == "Rock")
         {
             // A rock reacts only to a hit from the same side of the screen, or when no clone
             // exists. This keeps the clone from knocking rocks on the other side.
-            if(clsn.gameObject.transform.position.x * myTransform.position.x >= 0 || !myClone.activeSelf)
+            if(other.gameObject.transform.position.x * myTransform.position.x >= 0 || !myClone.activeSelf)
             {
-                LeanTween.cancel(clsn.gameObject);
-                LeanTween.rotate(clsn.gameObject, Vector3.forward * (clsn.gameObject.transform.eulerAngles.z - myWorldVelocity.x * 80f), 1.75f).setEase(LeanTweenType.easeOutCubic);
-                LeanTween.moveX(clsn.gameObject, clsn.gameObject.transform.position.x + myWorldVelocity.x * 0.15f, 1.75f).setEase(LeanTweenType.easeOutCubic).setOnComplete(() =>
+                LeanTween.cancel(other.gameObject);
+                LeanTween.rotate(other.gameObject, Vector3.forward * (other.gameObject.transform.eulerAngles.z - myWorldVelocity.x * 80f), 1.75f).setEase(LeanTweenType.easeOutCubic);
+                LeanTween.moveX(other.gameObject, other.gameObject.transform.position.x + myWorldVelocity.x * 0.15f, 1.75f).setEase(LeanTweenType.easeOutCubic).setOnComplete(() =>
                 {
                     // A rock pushed off screen comes back in from the far side, rolling 180
                     // degrees over 3 s.
-                    if(!clsn.gameObject.renderer.isVisible)
+                    if(!other.gameObject.renderer.isVisible)
                     {
-                        LeanTween.cancel(clsn.gameObject);
-                        clsn.gameObject.transform.position = new Vector3(clsn.gameObject.transform.position.x > 0 ? -limitPosX - 1f : limitPosX + 1f, clsn.gameObject.transform.position.y, clsn.gameObject.transform.position.z);
-                        clsn.gameObject.transform.eulerAngles = Vector3.zero;
-                        LeanTween.moveX(clsn.gameObject, clsn.gameObject.transform.position.x > 0 ? limitPosX - 2f : -limitPosX + 2f, 3f).setEase(LeanTweenType.easeOutCubic);
-                        LeanTween.rotate(clsn.gameObject, clsn.gameObject.transform.position.x > 0 ? Vector3.back * 180f : Vector3.forward * 180f, 3f).setEase(LeanTweenType.easeOutCubic);
+                        LeanTween.cancel(other.gameObject);
+                        other.gameObject.transform.position = new Vector3(other.gameObject.transform.position.x > 0 ? -limitPosX - 1f : limitPosX + 1f, other.gameObject.transform.position.y, other.gameObject.transform.position.z);
+                        other.gameObject.transform.eulerAngles = Vector3.zero;
+                        LeanTween.moveX(other.gameObject, other.gameObject.transform.position.x > 0 ? limitPosX - 2f : -limitPosX + 2f, 3f).setEase(LeanTweenType.easeOutCubic);
+                        LeanTween.rotate(other.gameObject, other.gameObject.transform.position.x > 0 ? Vector3.back * 180f : Vector3.forward * 180f, 3f).setEase(LeanTweenType.easeOutCubic);
                     }
                 });
 
@@ -2723,11 +2723,11 @@ public class Leaf : MonoBehaviour
         }
     }
 
-    void OnTriggerEnter2D(Collider2D clsn)
+    void OnTriggerEnter2D(Collider2D other)
     {
         // Entering water gets the splash and fish scare right away. Anything else goes through the
         // async collision handler. inWater is set by OnTriggerStay2D, not here.
-        if (clsn.gameObject.tag == "Water" && !inWater)
+        if (other.gameObject.tag == "Water" && !inWater)
         {
             DataScript.instance.FireEvent("scoreAirborne", -1);
             SetTrail(0, 0, 0);
@@ -2736,21 +2736,21 @@ public class Leaf : MonoBehaviour
             ScareFish(true);
         }
         else
-            StartCoroutine(OnTriggerEnterAsync(clsn));
+            StartCoroutine(OnTriggerEnterAsync(other));
     }
 
-    void OnTriggerStay2D(Collider2D clsn)
+    void OnTriggerStay2D(Collider2D other)
     {
-        if (clsn.gameObject.tag == "Water")
+        if (other.gameObject.tag == "Water")
         {
             inWater = true;
             ScareFish();
         }
     }
 
-    void OnTriggerExit2D(Collider2D clsn)
+    void OnTriggerExit2D(Collider2D other)
     {
-        if (clsn.gameObject.tag == "Water")
+        if (other.gameObject.tag == "Water")
         {
             // A new drop sequence replaces one still running, so drops are not thrown twice.
             SetTrail(0.3f, 0, 0);
