@@ -868,10 +868,10 @@ public class Leaf : MonoBehaviour
                     // toward a loop.
                     if (myTransform.position.y > 1.5f && holdTime == 0 && Mathf.Abs(myVelocity.x) < 1.1f)
                     {
-                        float rotAmount2 = (Mathf.Clamp(Mathf.Tan(myRotZ * Mathf.Deg2Rad), -3f, 3f)) * Time.deltaTime * 100f;
-                        myTransform.Rotate(rotAmount2 * Vector3.back);
-                        rotAmount -= rotAmount2;
-                        totalRotAmount -= rotAmount2;
+                        float levelOutAmount = (Mathf.Clamp(Mathf.Tan(myRotZ * Mathf.Deg2Rad), -3f, 3f)) * Time.deltaTime * 100f;
+                        myTransform.Rotate(levelOutAmount * Vector3.back);
+                        rotAmount -= levelOutAmount;
+                        totalRotAmount -= levelOutAmount;
                     }
                 }
             }
@@ -949,7 +949,7 @@ public class Leaf : MonoBehaviour
 
         // Pitch follows the square root of speed (sqrMagnitude to the 0.25), with a floor of 0.1,
         // and is scaled by time scale so slow motion lowers it.
-        float vol = Mathf.Pow(myVelocity.sqrMagnitude, 0.25f);
+        float pitch = Mathf.Pow(myVelocity.sqrMagnitude, 0.25f);
 
         // Volume is speed to the 1.5 power divided by 8, clamped to 0.1 to 1, and then scaled by
         // 0.05. Speed 4 gives 8 / 8 = 1, so 0.05 in the end. Under water it is fixed at 0.025 ×
@@ -969,12 +969,12 @@ public class Leaf : MonoBehaviour
 
         volume *= 0.05f;
 
-        if (vol < 0.1f)
+        if (pitch < 0.1f)
         {
-            vol = 0.1f;
+            pitch = 0.1f;
         }
 
-        sounds[0].pitch = vol * Time.timeScale;
+        sounds[0].pitch = pitch * Time.timeScale;
         if (!PanelInGame.gameOver)
         {
             sounds[0].volume = Mathf.Lerp(sounds[0].volume, volume, Time.deltaTime * 10f);
@@ -1167,9 +1167,9 @@ public class Leaf : MonoBehaviour
         myShadowTransform.eulerAngles = Vector3.forward * 10f;
         // Distance in degrees from the nearest of 100 and 280. The shadow is narrowest (0.2) when
         // the bird is near one of these angles and widest (1.0) about 90 degrees away from both.
-        float volumeHelper = Mathf.Sin(Mathf.Deg2Rad * Mathf.Min(Mathf.Abs(myTransform.eulerAngles.z - 280f), Mathf.Abs(myTransform.eulerAngles.z - 100f)));
+        float shadowWidthFactor = Mathf.Sin(Mathf.Deg2Rad * Mathf.Min(Mathf.Abs(myTransform.eulerAngles.z - 280f), Mathf.Abs(myTransform.eulerAngles.z - 100f)));
 
-        myShadowTransform.localScale = new Vector3(myBodyTransform.localScale.x * (0.2f + 0.8f * volumeHelper), 1f, 1f);
+        myShadowTransform.localScale = new Vector3(myBodyTransform.localScale.x * (0.2f + 0.8f * shadowWidthFactor), 1f, 1f);
 
         if (!dead)
         {
