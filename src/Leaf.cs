@@ -1295,13 +1295,13 @@ public class Leaf : MonoBehaviour
     /// </summary>
     public void Straighten()
     {
-        GameObject myBody = this.gameObject;
+        GameObject birdObject = this.gameObject;
         Vector3 targetEuler;
         if (myTransform.eulerAngles.z < 90f || myTransform.eulerAngles.z > 270f)
             targetEuler = Vector3.zero;
         else
             targetEuler = Vector3.forward * 180f;
-        LeanTween.rotate(myBody, targetEuler, 0.4f).setOnStart(() =>
+        LeanTween.rotate(birdObject, targetEuler, 0.4f).setOnStart(() =>
         {
             noInput = true;
         }).setOnComplete(() =>
