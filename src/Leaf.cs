@@ -2977,21 +2977,21 @@ public class Leaf : MonoBehaviour
     /// defused, -41 to -50 bonus seconds, -60 minus 3 seconds. Combos of 2 or more turn the text
     /// yellower and larger.
     /// </summary>
-    public void CreatePlus(int pts, Vector3 pos, int htc = 1, int mtp = 1)
+    public void CreatePlus(int pts, Vector3 pos, int comboCount = 1, int multiplier = 1)
     {
         GameObject textInstance = CreateText(0, TextPosOnScreen(pos));
-        if (htc >= 2)
+        if (comboCount >= 2)
         {
             // The blue channel falls by 0.1 per combo step. Once combo × multiplier passes 6, blue
             // is fixed at 0.4.
-            textInstance.GetComponent<TMPro.TextMeshPro>().color = new Color(1, 0.95f, (htc * mtp > 6) ? 0.4f : 1f - htc * 0.1f);
+            textInstance.GetComponent<TMPro.TextMeshPro>().color = new Color(1, 0.95f, (comboCount * multiplier > 6) ? 0.4f : 1f - comboCount * 0.1f);
         }
         else
         {
             textInstance.GetComponent<TMPro.TextMeshPro>().color = ColorScript.vanilla;
         }
         textInstance.GetComponent<TMPro.TextMeshPro>().alignment = TMPro.TextAlignmentOptions.Center;
-        textInstance.GetComponent<TMPro.TextMeshPro>().fontSize = 8 + (0.75f * htc);
+        textInstance.GetComponent<TMPro.TextMeshPro>().fontSize = 8 + (0.75f * comboCount);
 
         // Code -10 shows "LOOP" only when the bird has the Loop ability; otherwise it falls
         // through to the later branches.
