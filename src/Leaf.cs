@@ -3077,8 +3077,8 @@ public class Leaf : MonoBehaviour
             // New plus texts (type 0) within 2 units of another text are pushed by 2. An existing
             // plus text above it moves up. Otherwise the new text moves, so nearby texts do not
             // overlap.
-            GameObject[] map = GameObject.FindGameObjectsWithTag("PlusText");
-            foreach (GameObject plus in map)
+            GameObject[] plusTexts = GameObject.FindGameObjectsWithTag("PlusText");
+            foreach (GameObject plus in plusTexts)
             {
                 if (plus.transform.position != myTextInstance.transform.position)
                 {
