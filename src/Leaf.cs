@@ -4011,7 +4011,7 @@ public class Leaf : MonoBehaviour
     /// Abilities apply only with bird specialties on and a current bird set; each bird has exactly
     /// one ability.
     /// </summary>
-    bool IsAbility(DataScript.Ability ab)
+    bool IsAbility(DataScript.Ability ability)
     {
         if (!DataScript.birdSpecialties)
             return false;
@@ -4019,7 +4019,7 @@ public class Leaf : MonoBehaviour
         if (DataScript.instance.currentBird == null)
             return false;
 
-        if (DataScript.instance.currentBird.ability == ab)
+        if (DataScript.instance.currentBird.ability == ability)
             return true;
 
         return false;
