@@ -3112,28 +3112,28 @@ public class Leaf : MonoBehaviour
 
     GameObject CreatePowerUpSprite(Vector3 pos)
     {
-        GameObject myTextInstance = null;
+        GameObject mySpriteInstance = null;
         bool useFromPool = false;
 
-        foreach (GameObject text in DataScript.instance.powerUpSpritePool)
+        foreach (GameObject pooledSprite in DataScript.instance.powerUpSpritePool)
         {
-            if (text.GetComponent<TextMovement>().pooled)
+            if (pooledSprite.GetComponent<TextMovement>().pooled)
             {
                 useFromPool = true;
-                text.GetComponent<TextMovement>().pooled = false;
-                text.GetComponent<TextMovement>().StartFromPool(2, pos);
-                text.GetComponent<TextMovement>().orgPos = pos;
-                myTextInstance = text;
+                pooledSprite.GetComponent<TextMovement>().pooled = false;
+                pooledSprite.GetComponent<TextMovement>().StartFromPool(2, pos);
+                pooledSprite.GetComponent<TextMovement>().orgPos = pos;
+                mySpriteInstance = pooledSprite;
                 break;
             }
         }
 
         if (!useFromPool)
         {
-            myTextInstance = (GameObject)Instantiate(powerUpSprite, pos, Quaternion.identity);
+            mySpriteInstance = (GameObject)Instantiate(powerUpSprite, pos, Quaternion.identity);
         }
 
-        return myTextInstance;
+        return mySpriteInstance;
     }
 
     /// <summary>
