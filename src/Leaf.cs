@@ -995,7 +995,7 @@ public class Leaf : MonoBehaviour
                 // The particle tilt is set only when the rustle starts, leaning with horizontal
                 // world speed at 5 degrees per unit.
                 grassParticlesTransform.eulerAngles = new Vector3(-90f - (myWorldVelocity.x * 5f), 90f, 0f);
-                grassParticles.particleSystem.startColor = ColorScript.instance.palettes[(int)ColorScript.instance.index].grass + Color.white * 0.085f;
+                grassParticles.particleSystem.startColor = ColorScript.instance.palettes[ColorScript.instance.index].grass + Color.white * 0.085f;
                 grassParticles.particleSystem.Play();
                 sounds[2].Play();
             }
@@ -2275,7 +2275,7 @@ public class Leaf : MonoBehaviour
                 else
                 {
                     LeanTween.scale(other.gameObject, (Vector3.one * 1.8f), 0.25f).setEase(LeanTweenType.easeOutBack);
-                    LeanTween.color(other.gameObject, ColorScript.instance.palettes[(int)ColorScript.instance.index].circleYellow, 0.25f);
+                    LeanTween.color(other.gameObject, ColorScript.instance.palettes[ColorScript.instance.index].circleYellow, 0.25f);
                     Shake(0.75f + 0.1f * hitCount, 0.2f);
                     Sound.instance.PlayPopSound(hitCount);
                 }
@@ -2591,7 +2591,7 @@ public class Leaf : MonoBehaviour
             sounds[1].volume = 0.1f;
             sounds[1].PlayOneShot(treeSounds[UnityEngine.Random.Range(0, 2)]);
 
-            treeParticles.particleSystem.startColor = ColorScript.instance.palettes[(int)ColorScript.instance.index].treeBody;
+            treeParticles.particleSystem.startColor = ColorScript.instance.palettes[ColorScript.instance.index].treeBody;
             treeParticles.transform.position = other.gameObject.transform.position + Vector3.up * 0.95f;
             treeParticles.particleSystem.Play();
         }
@@ -3294,7 +3294,7 @@ public class Leaf : MonoBehaviour
         myExplosion.transform.position = pos;
         switch (type)
         {
-            case 0: myExplosion.GetComponent<SpriteRenderer>().color = ColorScript.instance.palettes[(int)ColorScript.instance.index].circleYellow;
+            case 0: myExplosion.GetComponent<SpriteRenderer>().color = ColorScript.instance.palettes[ColorScript.instance.index].circleYellow;
                 myExplosion.transform.localScale = Vector3.one * 1.5f;
                 LeanTween.scale(myExplosion, Vector3.one * 7f * (1f + hitCount * 0.2f), 0.4f).setEase(LeanTweenType.easeOutQuad);
                 LeanTween.alpha(myExplosion, 0f, 0.4f).setEase(LeanTweenType.easeOutQuad).setOnComplete(() =>
@@ -3303,7 +3303,7 @@ public class Leaf : MonoBehaviour
                 });
                 break;
             case 1: myExplosion.GetComponent<CircleCollider2D>().enabled = false;
-                myExplosion.GetComponent<SpriteRenderer>().color = ColorScript.instance.palettes[(int)ColorScript.instance.index].circleYellow;
+                myExplosion.GetComponent<SpriteRenderer>().color = ColorScript.instance.palettes[ColorScript.instance.index].circleYellow;
                 myExplosion.transform.localScale = Vector3.one * 0.5f;
                 LeanTween.scale(myExplosion, Vector3.one * 3f * (1f + hitCount * 0.2f), 0.4f).setEase(LeanTweenType.easeOutQuad);
                 LeanTween.alpha(myExplosion, 0f, 0.35f).setDelay(0.05f).setEase(LeanTweenType.easeOutCubic).setOnComplete(() =>
@@ -3312,7 +3312,7 @@ public class Leaf : MonoBehaviour
                 });
                 break;
             case 2: myExplosion.GetComponent<CircleCollider2D>().enabled = false;
-                myExplosion.GetComponent<SpriteRenderer>().color = ColorScript.instance.palettes[(int)ColorScript.instance.index].circleYellow;
+                myExplosion.GetComponent<SpriteRenderer>().color = ColorScript.instance.palettes[ColorScript.instance.index].circleYellow;
                 myExplosion.transform.localScale = Vector3.one * 1.5f;
                 LeanTween.scale(myExplosion, Vector3.one * 30f, 0.4f).setEase(LeanTweenType.easeOutQuad);
                 LeanTween.alpha(myExplosion, 0f, 0.4f).setEase(LeanTweenType.easeOutQuad).setOnComplete(() =>
@@ -3351,7 +3351,7 @@ public class Leaf : MonoBehaviour
                 });
                 break;
             case 6: myExplosion.GetComponent<CircleCollider2D>().enabled = false;
-                myExplosion.GetComponent<SpriteRenderer>().color = ColorScript.instance.palettes[(int)ColorScript.instance.index].circleRed;
+                myExplosion.GetComponent<SpriteRenderer>().color = ColorScript.instance.palettes[ColorScript.instance.index].circleRed;
                 myExplosion.transform.localScale = Vector3.one * 1.5f;
                 LeanTween.scale(myExplosion, Vector3.one * 7f * (1f + hitCount * 0.2f), 0.4f).setEase(LeanTweenType.easeOutQuad);
                 LeanTween.alpha(myExplosion, 0f, 0.4f).setEase(LeanTweenType.easeOutQuad).setOnComplete(() =>
@@ -3722,7 +3722,7 @@ public class Leaf : MonoBehaviour
             if (!inWater)
             {
                 LeanTween.cancel(waterDrops[i]);
-                waterDrops[i].GetComponent<SpriteRenderer>().color = ColorScript.instance.palettes[(int)ColorScript.instance.index].water + Color.white / 2 + Color.black;
+                waterDrops[i].GetComponent<SpriteRenderer>().color = ColorScript.instance.palettes[ColorScript.instance.index].water + Color.white / 2 + Color.black;
                 waterDrops[i].transform.position = transform.GetChild(0).GetChild(i % 4).position;
                 waterDrops[i].transform.localScale = Vector3.zero;
                 LeanTween.move(waterDrops[i], new Vector3(waterDrops[i].transform.position.x + myWorldVelocity.x * 0.7f * ((waterDrops[i].transform.position.y + 5f) * 0.12f), -5f, 0f), (waterDrops[i].transform.position.y + 5f) * 0.12f);
