@@ -4060,7 +4060,6 @@ public class Leaf : MonoBehaviour
     /// </summary>
     int CheckPowerUpCount()
     {
-        GameObject[] powerUps = GameObject.FindGameObjectsWithTag("PowerUpBar");
-        return powerUps.Length;
+        return GameObject.FindGameObjectsWithTag("PowerUpBar").Length;
     }
 }
