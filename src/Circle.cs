@@ -347,11 +347,11 @@ public class Circle : MonoBehaviour {
 		if (type == 4 || type == 5) {
 			if (myLifeTime < 0) {
 				if (PanelInGame.instance.UIStatus && !PanelInGame.gameOver && leafScript) {
-					leafScript.score += (int)Mathf.RoundToInt (lifeTime);
-					leafScript.CreatePlus ((int)Mathf.RoundToInt (lifeTime), transform.position, Mathf.RoundToInt (lifeTime));
+					leafScript.score += Mathf.RoundToInt (lifeTime);
+					leafScript.CreatePlus (Mathf.RoundToInt (lifeTime), transform.position, Mathf.RoundToInt (lifeTime));
 					leafScript.AnimateScoreText (true);
 					Sound.instance.PlayPopSound (5);
-					leafScript.GainScore ((int)Mathf.RoundToInt (lifeTime), transform.position);
+					leafScript.GainScore (Mathf.RoundToInt (lifeTime), transform.position);
 					leafScript.collectedCoins += 1;
 				}
 			}
@@ -460,11 +460,11 @@ public class Circle : MonoBehaviour {
 		
 	IEnumerator SetColorAsync () {
 		if (type == 0) {
-			GetComponent<SpriteRenderer> ().color = ColorScript.instance.palettes [(int)ColorScript.instance.index].circleYellow;
+			GetComponent<SpriteRenderer> ().color = ColorScript.instance.palettes [ColorScript.instance.index].circleYellow;
 		} else if (type == 1 || type == 4) {
-			GetComponent<SpriteRenderer> ().color = ColorScript.instance.palettes [(int)ColorScript.instance.index].circleRed;
+			GetComponent<SpriteRenderer> ().color = ColorScript.instance.palettes [ColorScript.instance.index].circleRed;
 		} else if (type == 3) {
-			GetComponent<SpriteRenderer> ().color = ColorScript.instance.palettes [(int)ColorScript.instance.index].circleYellow;
+			GetComponent<SpriteRenderer> ().color = ColorScript.instance.palettes [ColorScript.instance.index].circleYellow;
 		}
 		yield break;
 	}
