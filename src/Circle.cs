@@ -145,9 +145,9 @@ public class Circle : MonoBehaviour {
 					// The countdown beeps and pulses the glow each time the ceiling of the
 					// remaining time drops. For example, going from 3.02 to 2.99 makes one beep
 					// and shows "3".
-					sbyte prevFloor = (sbyte)Mathf.CeilToInt (myLifeTime);
+					sbyte prevCeil = (sbyte)Mathf.CeilToInt (myLifeTime);
 					myLifeTime -= Time.deltaTime;
-					if (Mathf.CeilToInt (myLifeTime) < prevFloor && myLifeTime > 0) {
+					if (Mathf.CeilToInt (myLifeTime) < prevCeil && myLifeTime > 0) {
 						Sound.instance.PlayBeepSound ();
 						glow.GetComponent<SpriteRenderer>().color = DataScript.SetAlpha (glow.GetComponent<SpriteRenderer> ().color, .8f);
 						LeanTween.cancel (glow);
@@ -590,11 +590,11 @@ public class Circle : MonoBehaviour {
 				randInt = leafScript != null && leafScript.createdCircleCount < 1 ? randInt / 5 : Mathf.RoundToInt(randInt * (5f / Camera.main.orthographicSize));
 				// Time that passed since the timestamp is turned into fall distance, so late
 				// spawns start lower. For example, 0.5 s at speed 2 starts 1 unit down.
-				float delay = (leafScript.time - timeStamp) * speed;
+				float fallDistance = (leafScript.time - timeStamp) * speed;
 				// Position units map onto the screen width: -100 is the left edge, 0 is the
 				// center, and 100 is the right edge.
 				myTransform.position = new Vector3 (Camera.main.ScreenToWorldPoint (Vector3.right * .005f * (randInt + 100) * Screen.width).x, firstCircle ? yLimit - .4f : (leafScript && leafScript.iced ? yLimit + .75f : yLimit + .25f), 0);
-				myTransform.position -= delay * Vector3.up;
+				myTransform.position -= fallDistance * Vector3.up;
 			}
 		}
 		caughtByMe = false;
