@@ -39,11 +39,11 @@ public class Ground : MonoBehaviour {
 	/// Runs for every trigger exit. Circles already dying are ignored, so one circle cannot end the
 	/// round twice.
 	/// </summary>
-	IEnumerator OnTriggerExitAsync(Collider2D clsn)
+	IEnumerator OnTriggerExitAsync(Collider2D other)
 	{
-		if(clsn.gameObject.tag == "Circle" && !clsn.gameObject.GetComponent<Circle>().die)
+		if(other.gameObject.tag == "Circle" && !other.gameObject.GetComponent<Circle>().die)
 		{
-			GameObject thisCircle = clsn.gameObject;
+			GameObject thisCircle = other.gameObject;
 			Circle thisCircleScript = thisCircle.GetComponent<Circle>();
 
 			// Only a downward exit counts. A circle leaving upward through the trigger is ignored.
@@ -100,9 +100,9 @@ public class Ground : MonoBehaviour {
 		}
 	}
 
-	void OnTriggerExit2D (Collider2D clsn) 
+	void OnTriggerExit2D (Collider2D other) 
 	{
-		StartCoroutine (OnTriggerExitAsync (clsn));
+		StartCoroutine (OnTriggerExitAsync (other));
 	}
 
 	public void GameOver(GameObject circ)
