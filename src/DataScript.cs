@@ -800,26 +800,26 @@ public class DataScript : MonoBehaviour {
 		if (!RoundRunning ()) {
 			return;
 		}
-		float t = leafScript.time;
+		float roundTime = leafScript.time;
 		if (leafScript.createdCircleCount == 0) {
 			additivePatternInterval = 0f;
 		}
 		if (firstTimePlaying && !matchInProgress) {
 			if (leafScript.createdCircleCount == 0) {
-				SpawnCircle (0, 0, -1, t, 0f, true);
+				SpawnCircle (0, 0, -1, roundTime, 0f, true);
 			}
 			return;
 		}
 		float next = currentInterval + additiveInterval;
-		if (patternUnderway > -1 && !patternStarted && t >= next + additivePatternInterval) {
+		if (patternUnderway > -1 && !patternStarted && roundTime >= next + additivePatternInterval) {
 			patternStarted = true;
 			additivePatternInterval = 0f;
 			StartCoroutine (RunPattern (patternUnderway));
 		}
-		if (t >= next) {
+		if (roundTime >= next) {
 			// Plain rule: the gap is the bird's createInterval, shorter by a tenth each stage (fixed in a match).
 			int stage = matchInProgress ? 1 : leafScript.level;
-			currentInterval = t + leafScript.createInterval / (1f + 0.1f * (stage - 1));
+			currentInterval = roundTime + leafScript.createInterval / (1f + 0.1f * (stage - 1));
 			additiveInterval = 0f;
 			CreateCircle (false, 0f, 0f);
 		}
