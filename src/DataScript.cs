@@ -1160,7 +1160,7 @@ public class DataScript : MonoBehaviour {
 		lastHeardFromOppo = 0;
 
 		if (currentOpponent == null) {
-			currentOpponent = (GameObject)Instantiate (instance.opponent);
+			currentOpponent = Instantiate (instance.opponent);
 		}
 		currentOpponentMovement = currentOpponent.GetComponent<OpponentMovement> ();
 		currentOpponentMovement.die = false;
