@@ -402,7 +402,7 @@ public class DataScript : MonoBehaviour {
 
 		if (matchInProgress) {
 			// Seconds since the opponent was last heard (RTMPListener resets it); after 5 the
-			// opponent's avatar shows its disconnected tag (plain rule).
+			// opponent's avatar shows its disconnected tag.
 			oppoClock += realDeltaTime;
 			if (oppoClock >= 1f) {
 				oppoClock -= 1f;
@@ -412,7 +412,7 @@ public class DataScript : MonoBehaviour {
 					avatar.GetComponent<Avatar> ().disconnectedTag.SetActive (true);
 				}
 			}
-			// The bird's place goes to the opponent five times a second while it flies (plain rate).
+			// The bird's place goes to the opponent five times a second while it flies.
 			moveClock += realDeltaTime;
 			if (moveClock >= 0.2f && !PanelInGame.gameOver) {
 				moveClock = 0f;
@@ -543,7 +543,7 @@ public class DataScript : MonoBehaviour {
 		}
 
 		firstTimePlaying = roundCount == 0;
-		// The holiday season is December (plain rule).
+		// The holiday season is December.
 		christmas = DateTime.Now.Month == 12 && !bypassHolidayMode;
 		if (currentObjective.order == 0) {
 			RequestObjective (1);
@@ -752,7 +752,7 @@ public class DataScript : MonoBehaviour {
 		roundsToday++;
 		firstTimePlaying = false;
 		int oldLevel = level;
-		// Plain rule: a rank for every 50 best points (all modes), 20 rounds and 5 wins, from 1 to 99.
+		// A rank for every 50 best points (all modes), 20 rounds and 5 wins, from 1 to 99.
 		level = Mathf.Clamp (1 + (highScore + highScoreTimer + highScoreHazard) / 50 + roundCount / 20 + winCount / 5, 1, 99);
 		if (level > oldLevel && Camera.main != null && Camera.main.GetComponent<MainCamera> () != null) {
 			Camera.main.GetComponent<MainCamera> ().ShowRankToast ("RANK UP!\nYou are now <b>rank " + level + "</b>.");
@@ -817,7 +817,7 @@ public class DataScript : MonoBehaviour {
 			StartCoroutine (RunPattern (patternUnderway));
 		}
 		if (roundTime >= next) {
-			// Plain rule: the gap is the bird's createInterval, shorter by a tenth each stage (fixed in a match).
+			// The gap is the bird's createInterval, shorter by a tenth each stage (fixed in a match).
 			int stage = matchInProgress ? 1 : leafScript.level;
 			currentInterval = roundTime + leafScript.createInterval / (1f + 0.1f * (stage - 1));
 			additiveInterval = 0f;
@@ -852,7 +852,7 @@ public class DataScript : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Plain rule: red circles grow more frequent with the stage (more in Hazard mode), guided reds from
+	/// Red circles grow more frequent with the stage (more in Hazard mode), guided reds from
 	/// stage 4, black timer circles from stage 6, double circles from stage 3, a rare gold one; Free
 	/// (calm) mode has no hazards.
 	/// </summary>
@@ -925,7 +925,7 @@ public class DataScript : MonoBehaviour {
 		}
 		patternUnderway = index;
 		patternStarted = false;
-		// Plain rule: patterns run a tenth faster each stage.
+		// Patterns run a tenth faster each stage.
 		patternTimeFactor = 1f + 0.1f * (leafScript.level - 1);
 	}
 
@@ -1030,7 +1030,7 @@ public class DataScript : MonoBehaviour {
 			if (tag == "Standard") {
 				EarnCoin (25);
 			} else if (tag == "Double") {
-				// Plain rule: five minutes of double coins.
+				// Five minutes of double coins.
 				doubleCoinTimer = 300;
 				if (currentCoinIndicator != null && currentCoinIndicator.GetComponent<ButtonCoin> ()) {
 					currentCoinIndicator.GetComponent<ButtonCoin> ().SetTimer ();
