@@ -263,23 +263,23 @@ public class MainCamera : MonoBehaviour {
 		// just sets firstTweenDone.
 		if (firstTweenDone) {
 			if (myTransform.position.y != val) {
-				int hmm = -19;
-				Color gradRepeat = ColorScript.instance.palettes[ColorScript.instance.index].gradientDifference;
+				int cloudY = -19;
+				Color gradientColor = ColorScript.instance.palettes[ColorScript.instance.index].gradientDifference;
 				// Moving down fades the gradient and slides clouds to y 19. Moving up shows the
 				// gradient and slides clouds to y -19.
 				if (val < myTransform.position.y) {
 					myGradient.GetComponent<GradientBackground>().alpha = 0f;
-					myGradient.GetComponent<GradientBackground>().SetGradientColor(gradRepeat, timer);
+					myGradient.GetComponent<GradientBackground>().SetGradientColor(gradientColor, timer);
 					sunRays.transform.localScale = Vector3.one * 1f;
-					hmm = 19;
+					cloudY = 19;
 				}
 				else {
 					myGradient.GetComponent<SpriteRenderer>().enabled = true;
-					myGradient.GetComponent<GradientBackground>().alpha = gradRepeat.a;
-					myGradient.GetComponent<GradientBackground>().SetGradientColor(gradRepeat, timer);
+					myGradient.GetComponent<GradientBackground>().alpha = gradientColor.a;
+					myGradient.GetComponent<GradientBackground>().SetGradientColor(gradientColor, timer);
 					sunRays.transform.localScale = Vector3.one * 2f;
 				}
-				LeanTween.moveLocal(cloudScreen, new Vector3(0, hmm, 2), timer).setEase(LeanTweenType.easeInSine);
+				LeanTween.moveLocal(cloudScreen, new Vector3(0, cloudY, 2), timer).setEase(LeanTweenType.easeInSine);
 
 				randomPitchOffset = (sbyte) UnityEngine.Random.Range(-5, 12);
 				// Wind rises for 20% of the timer, then ReverseWindSound fades it over twice the
@@ -419,9 +419,9 @@ public class MainCamera : MonoBehaviour {
 		else if (scriptPanelEarnBonus.UIStatus) {
 			// panelLast is read before closing, because SetStatus(false) on the earn panel may
 			// change it.
-			GameObject temp = DataScript.panelLast;
+			GameObject lastPanel = DataScript.panelLast;
 			panelEarnBonus.GetComponent<PanelEarnBonus>().SetStatus(false);
-			temp.SendMessage("SetStatus", true);
+			lastPanel.SendMessage("SetStatus", true);
 		}
 		else if (scriptPanelMainMenu.UIStatus && (scriptPanelMainMenu.singlePlayerMenuStatus || scriptPanelMainMenu.isSetForMultiplayer)) {
 			if (scriptPanelMainMenu.singlePlayerMenuStatus) {
