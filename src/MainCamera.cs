@@ -155,7 +155,7 @@ public class MainCamera : MonoBehaviour {
 	float accelerationX;
 	void Update () {
 		//Tilt
-		myTransform.position = Vector3.Lerp(myTransform.position, new Vector3(Mathf.Clamp(-accelerationX * (PanelInGame.instance.UIStatus ? 1 : 5), (PanelMainMenu.instance.UIStatus ? -(0.5f) : -0.15f), (PanelMainMenu.instance.UIStatus ? 0.5f : 0.15f)), myTransform.position.y, myTransform.position.z), Time.deltaTime * 5);
+		myTransform.position = Vector3.Lerp(myTransform.position, new Vector3(Mathf.Clamp(-accelerationX * (PanelInGame.instance.UIStatus ? 1 : 5), (PanelMainMenu.instance.UIStatus ? -0.5f : -0.15f), (PanelMainMenu.instance.UIStatus ? 0.5f : 0.15f)), myTransform.position.y, myTransform.position.z), Time.deltaTime * 5);
 
 		if (DataScript.effectsEnabled) {
 			if (Input.touchCount == 1 && PanelMainMenu.instance.UIStatus) {
@@ -208,7 +208,7 @@ public class MainCamera : MonoBehaviour {
 		if (paused && PanelInGame.tapped) {
 			// The lerp aims below zero so timeScale passes 0.05 quickly, then it is pinned at a
 			// tiny positive value and never reaches 0 or goes negative.
-			Time.timeScale = Mathf.Lerp(Time.timeScale, -0.5f, (5f) * Time.deltaTime);
+			Time.timeScale = Mathf.Lerp(Time.timeScale, -0.5f, 5f * Time.deltaTime);
 			if (Time.timeScale < 0.05f) {
 				Time.timeScale = 0.00001f;
 			}
