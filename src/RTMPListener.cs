@@ -254,14 +254,14 @@ public class RTMPListener : RealTimeMultiplayerListener
                         DataScript.instance.GiveWreath(1);//WIN
                         if (DataScript.effectsEnabled)
                         {
-                            GameObject[] flames = GameObject.FindGameObjectsWithTag("ConfettiSnow");
+                            GameObject[] confetti = GameObject.FindGameObjectsWithTag("ConfettiSnow");
 
-                            foreach (GameObject fire in flames)
+                            foreach (GameObject confettiObject in confetti)
                             {
-                                fire.GetComponent<ParticleSystem>().Play();
+                                confettiObject.GetComponent<ParticleSystem>().Play();
                                 // enableEmission is set after Play so that emission is on for
                                 // systems whose emission was switched off.
-                                fire.GetComponent<ParticleSystem>().enableEmission = true;
+                                confettiObject.GetComponent<ParticleSystem>().enableEmission = true;
 
                                 Camera.main.GetComponent<MainCamera>().particleCam.SetActive(true);
                             }
@@ -360,16 +360,16 @@ public class RTMPListener : RealTimeMultiplayerListener
                 if (data[0] == ((byte)'B'))//BIRD CAUGHT BY OPPONENT - FROM SOMEONE...
                 {
                     // Bytes 1 and 2 are the ushort circle number written by SendCaughtMessage.
-                    byte[] seb = new byte[2];
-                    seb[0] = data[1];
-                    seb[1] = data[2];
-                    int test = BitConverter.ToUInt16(seb, 0);
+                    byte[] countBytes = new byte[2];
+                    countBytes[0] = data[1];
+                    countBytes[1] = data[2];
+                    int caughtCount = BitConverter.ToUInt16(countBytes, 0);
                     GameObject[] circles = GameObject.FindGameObjectsWithTag("Circle");
                     foreach (GameObject circle in circles)
                     {
                         // Every circle with a matching count is marked caught, so duplicate counts
                         // all react.
-                        if (circle.GetComponent<Circle>().circleCount == test)
+                        if (circle.GetComponent<Circle>().circleCount == caughtCount)
                         {
                             circle.GetComponent<Circle>().GetCaughtByOpponent();
                         }
@@ -552,12 +552,12 @@ public class RTMPListener : RealTimeMultiplayerListener
 
                     if (DataScript.effectsEnabled)
                     {
-                        GameObject[] flames = GameObject.FindGameObjectsWithTag("ConfettiSnow");
+                        GameObject[] confetti = GameObject.FindGameObjectsWithTag("ConfettiSnow");
 
-                        foreach (GameObject fire in flames)
+                        foreach (GameObject confettiObject in confetti)
                         {
-                            fire.GetComponent<ParticleSystem>().Play();
-                            fire.GetComponent<ParticleSystem>().enableEmission = true;
+                            confettiObject.GetComponent<ParticleSystem>().Play();
+                            confettiObject.GetComponent<ParticleSystem>().enableEmission = true;
 
                             Camera.main.GetComponent<MainCamera>().particleCam.SetActive(true);
                         }
