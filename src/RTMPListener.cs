@@ -311,7 +311,7 @@ public class RTMPListener : RealTimeMultiplayerListener
                 // The score travels as a little-endian ushort per BitConverter on common
                 // platforms, so scores are 0..65535; a local score above that is truncated by the
                 // (ushort) cast in SendMessage.
-                DataScript.opponentScore.text = (Int32)System.BitConverter.ToUInt16(data, 0) + "";
+                DataScript.opponentScore.text = System.BitConverter.ToUInt16(data, 0) + "";
                 // Enlarges the score label; presumably it scales back down elsewhere.
                 DataScript.opponentScoreRT.localScale = Vector3.one * 1.75f;
 
