@@ -174,10 +174,10 @@ public class PanelInGame : MonoBehaviour {
             water.SetActive(false);
             GetComponent<GraphicRaycaster>().enabled = false;
             // When this panel hides, the coin panel is shown, if there is one in the scene.
-            GameObject g = GameObject.FindGameObjectWithTag("PanelCoin");
-            if (g != null)
+            GameObject coinPanel = GameObject.FindGameObjectWithTag("PanelCoin");
+            if (coinPanel != null)
             {
-                g.GetComponent<PanelCoin>().SetStatus(true);
+                coinPanel.GetComponent<PanelCoin>().SetStatus(true);
             }
             LeanTween.value(gameObject, SetAlpha, myGroup.alpha, 0f, 0.5f).setEase(LeanTweenType.easeOutCubic).setOnComplete(OnAnimationFinish);
             // Stops any promo bubble still running, so none stays up on top of the next screen.
@@ -493,13 +493,13 @@ public class PanelInGame : MonoBehaviour {
         }
         else
         {
-            sbyte A = -1;
+            sbyte secondBonusIndex = -1;
 
             // While the current objective's order is between 1 and 29, the second banner is always
             // type 9.
             if (DataScript.instance.currentObjective.order > 0 && DataScript.instance.currentObjective.order < 30)
             {
-                A = 9;
+                secondBonusIndex = 9;
             }
             else
             {
@@ -510,7 +510,7 @@ public class PanelInGame : MonoBehaviour {
                     // 6, 0, 1, and so on, and never picks 5 itself.
                     if (bonusAvailability[((bonusIndex + i) % 7)] && (bonusIndex + i) % 7 != bonusIndex)
                     {
-                        A = (sbyte)((bonusIndex + i) % 7);
+                        secondBonusIndex = (sbyte)((bonusIndex + i) % 7);
                         break;
                     }
                 }
@@ -519,10 +519,10 @@ public class PanelInGame : MonoBehaviour {
             offerBanner1.SetActive(true);
             offerBanner1.GetComponent<OfferBanner>().type = bonusIndex;
             offerBanner1.GetComponent<OfferBanner>().SetBanner();
-            if (A >= 0)
+            if (secondBonusIndex >= 0)
             {
                 offerBanner2.SetActive(true);
-                offerBanner2.GetComponent<OfferBanner>().type = A;
+                offerBanner2.GetComponent<OfferBanner>().type = secondBonusIndex;
                 offerBanner2.GetComponent<OfferBanner>().SetBanner();
             }
         }
@@ -703,8 +703,8 @@ public class PanelInGame : MonoBehaviour {
     {
         // The leaf is looked up before the wait, so its collected coins are read from this round's
         // leaf.
-        GameObject leafToStop = GameObject.FindGameObjectWithTag("Leaf");
+        GameObject leaf = GameObject.FindGameObjectWithTag("Leaf");
         yield return new WaitForSeconds(0.75f);
-        DataScript.instance.EarnCoin(leafToStop.GetComponent<Leaf>().collectedCoins,false);
+        DataScript.instance.EarnCoin(leaf.GetComponent<Leaf>().collectedCoins,false);
     }
 }
