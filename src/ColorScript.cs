@@ -145,11 +145,11 @@ public class ColorScript : MonoBehaviour {
 				allowedIndexes = new sbyte[] { 10 };
             }
 
-			foreach (var indexab in allowedIndexes)
+			foreach (var allowedIndex in allowedIndexes)
 			{
 				// Returns without calling SetColors when the current palette is already allowed,
 				// so the scene keeps its colours.
-				if (indexab == currentIndex) {
+				if (allowedIndex == currentIndex) {
 					return;
 				}
 			}
@@ -420,9 +420,9 @@ public class ColorScript : MonoBehaviour {
             AndroidJavaObject currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
             AndroidJavaObject resources = currentActivity.Call<AndroidJavaObject>("getResources");
             AndroidJavaObject activityInfo = currentActivity.Call<AndroidJavaObject>("getApplicationInfo");
-            int eachIcon = activityInfo.Get<int>("icon");
+            int iconId = activityInfo.Get<int>("icon");
             AndroidJavaClass bitmapFactory = new AndroidJavaClass("android.graphics.BitmapFactory");
-            AndroidJavaObject bitmap = bitmapFactory.CallStatic<AndroidJavaObject>("decodeResource", resources, eachIcon);
+            AndroidJavaObject bitmap = bitmapFactory.CallStatic<AndroidJavaObject>("decodeResource", resources, iconId);
             AndroidJavaClass colorClass = new AndroidJavaClass("android.graphics.Color");
             // Android packs colours as ARGB ints from 0..255 components, hence the Color32
             // conversion above.
