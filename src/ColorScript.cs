@@ -185,7 +185,7 @@ public class ColorScript : MonoBehaviour {
 		int newIndex = Random.Range(0, palettes.Length); // default randomization
 
 		while (newIndex == index) {
-			newIndex = Random.Range(0, palettes.Length);;
+			newIndex = Random.Range(0, palettes.Length);
 		}
 
 		index = (sbyte)newIndex;
