@@ -173,13 +173,13 @@ public class ButtonBonus : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
                         {
                             // TotalTime is read as seconds and printed as HH:MM:SS; for example
                             // 3725 becomes "01:02:05". Whole days are counted in the hours.
-                            System.TimeSpan t = System.TimeSpan.FromSeconds(PlayerPrefs.GetInt("TotalTime"));
-                            string temp = string.Format("{0:D2}:{1:D2}:{2:D2}",
-                                                        (int)t.TotalHours,
-                                                        t.Minutes,
-                                                        t.Seconds);
+                            System.TimeSpan timeSpan = System.TimeSpan.FromSeconds(PlayerPrefs.GetInt("TotalTime"));
+                            string totalTime = string.Format("{0:D2}:{1:D2}:{2:D2}",
+                                                        (int)timeSpan.TotalHours,
+                                                        timeSpan.Minutes,
+                                                        timeSpan.Seconds);
 
-                            Analytics.gua.sendEventHit("Select Bird Ver: " + Analytics.gua.appVersion, "Time: " + temp + " | Bird: " + DataScript.instance.birds[unlockBirdIndex].name + " | Rounds: " + DataScript.roundCount, null, 1);
+                            Analytics.gua.sendEventHit("Select Bird Ver: " + Analytics.gua.appVersion, "Time: " + totalTime + " | Bird: " + DataScript.instance.birds[unlockBirdIndex].name + " | Rounds: " + DataScript.roundCount, null, 1);
                         }
                     }
                     // The index and the id are both stored, so the selected bird can be matched by
@@ -206,13 +206,13 @@ public class ButtonBonus : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
                     {
                         if (Analytics.gua != null)
                         {
-                            System.TimeSpan t = System.TimeSpan.FromSeconds(PlayerPrefs.GetInt("TotalTime"));
-                            string temp = string.Format("{0:D2}:{1:D2}:{2:D2}",
-                                                        (int)t.TotalHours,
-                                                        t.Minutes,
-                                                        t.Seconds);
+                            System.TimeSpan timeSpan = System.TimeSpan.FromSeconds(PlayerPrefs.GetInt("TotalTime"));
+                            string totalTime = string.Format("{0:D2}:{1:D2}:{2:D2}",
+                                                        (int)timeSpan.TotalHours,
+                                                        timeSpan.Minutes,
+                                                        timeSpan.Seconds);
 
-                            Analytics.gua.sendEventHit("Select Bird Ver: " + Analytics.gua.appVersion, "Time: " + temp + " | Bird: " + DataScript.instance.birds[unlockBirdIndex].name + " | Rounds: " + DataScript.roundCount, null, 1);
+                            Analytics.gua.sendEventHit("Select Bird Ver: " + Analytics.gua.appVersion, "Time: " + totalTime + " | Bird: " + DataScript.instance.birds[unlockBirdIndex].name + " | Rounds: " + DataScript.roundCount, null, 1);
                         }
                     }
                     DataScript.selectedBirdIndex = unlockBirdIndex;
@@ -277,13 +277,13 @@ public class ButtonBonus : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
                     {
                         if (Analytics.gua != null)
                         {
-                            System.TimeSpan t = System.TimeSpan.FromSeconds(PlayerPrefs.GetInt("TotalTime"));
-                            string temp = string.Format("{0:D2}:{1:D2}:{2:D2}",
-                                                        (int)t.TotalHours,
-                                                        t.Minutes,
-                                                        t.Seconds);
+                            System.TimeSpan timeSpan = System.TimeSpan.FromSeconds(PlayerPrefs.GetInt("TotalTime"));
+                            string totalTime = string.Format("{0:D2}:{1:D2}:{2:D2}",
+                                                        (int)timeSpan.TotalHours,
+                                                        timeSpan.Minutes,
+                                                        timeSpan.Seconds);
 
-                            Analytics.gua.sendEventHit("Select Bird Ver: " + Analytics.gua.appVersion, "Time: " + temp + " | Bird: " + DataScript.instance.birds[unlockBirdIndex].name + " | Rounds: " + DataScript.roundCount, null, 1);
+                            Analytics.gua.sendEventHit("Select Bird Ver: " + Analytics.gua.appVersion, "Time: " + totalTime + " | Bird: " + DataScript.instance.birds[unlockBirdIndex].name + " | Rounds: " + DataScript.roundCount, null, 1);
                         }
                     }
                     DataScript.selectedBirdIndex = unlockBirdIndex;
