@@ -373,22 +373,22 @@ public class ButtonBonus : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
         Image[] images = GetComponentsInChildren<Image>();
         TMPro.TextMeshProUGUI[] texts = GetComponentsInChildren<TMPro.TextMeshProUGUI>();
 
-        foreach (Image i in images)
+        foreach (Image childImage in images)
         {
-            i.GetComponent<Image>().color = enable ? new Color(i.GetComponent<Image>().color.r,
-                                           i.GetComponent<Image>().color.g,
-                                           i.GetComponent<Image>().color.b, 1) : new Color(i.GetComponent<Image>().color.r,
-                                           i.GetComponent<Image>().color.g,
-                                           i.GetComponent<Image>().color.b, 0.35f);
+            childImage.GetComponent<Image>().color = enable ? new Color(childImage.GetComponent<Image>().color.r,
+                                           childImage.GetComponent<Image>().color.g,
+                                           childImage.GetComponent<Image>().color.b, 1) : new Color(childImage.GetComponent<Image>().color.r,
+                                           childImage.GetComponent<Image>().color.g,
+                                           childImage.GetComponent<Image>().color.b, 0.35f);
         }
 
-        foreach (TMPro.TextMeshProUGUI t in texts)
+        foreach (TMPro.TextMeshProUGUI childText in texts)
         {
-            t.color = enable ? new Color(t.color.r,
-                                          t.color.g,
-                                          t.color.b, 1) : new Color(t.color.r,
-                                          t.color.g,
-                                          t.color.b, 0.35f);
+            childText.color = enable ? new Color(childText.color.r,
+                                          childText.color.g,
+                                          childText.color.b, 1) : new Color(childText.color.r,
+                                          childText.color.g,
+                                          childText.color.b, 0.35f);
         }
 
         // The background is always left fully transparent, whatever the enable flag, and the hover
