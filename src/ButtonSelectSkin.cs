@@ -89,11 +89,11 @@ public class ButtonSelectSkin : MonoBehaviour, IPointerEnterHandler, IPointerExi
             {
                 // TotalTime seconds formatted as hh:mm:ss, e.g. 3725 becomes 01:02:05; whole days
                 // are counted in the hours.
-                TimeSpan selectedTime = TimeSpan.FromSeconds(PlayerPrefs.GetInt("TotalTime"));
+                TimeSpan totalTime = TimeSpan.FromSeconds(PlayerPrefs.GetInt("TotalTime"));
                 string totalTimeString = string.Format("{0:D2}:{1:D2}:{2:D2}",
-                    (int)selectedTime.TotalHours,
-                    selectedTime.Minutes,
-                    selectedTime.Seconds);
+                    (int)totalTime.TotalHours,
+                    totalTime.Minutes,
+                    totalTime.Seconds);
                 Analytics.gua.sendEventHit("Select Bird Ver: " + Analytics.gua.appVersion,
                    "Time: " + totalTimeString + " | Bird: " + DataScript.instance.birds[birdIndex].name + " | Rounds: " + DataScript.roundCount, null, 1);
             }
