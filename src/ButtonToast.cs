@@ -24,14 +24,12 @@ public class ButtonToast : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
             if (intent == 3)
             {
                 DataScript.instance.Rematch();
-                Toast toast = transform.parent.gameObject.GetComponent<Toast>();
-                toast.ClearToast();
+                transform.parent.gameObject.GetComponent<Toast>().ClearToast();
             } // accepted invitation
             else if (intent == 4)
             {
                 DataScript.instance.AcceptIncomingInvitation();
-                Toast toast = transform.parent.gameObject.GetComponent<Toast>();
-                toast.ClearToast();
+                transform.parent.gameObject.GetComponent<Toast>().ClearToast();
             }
             // Disable button after use
             GetComponent<Button>().interactable = false;
@@ -41,13 +39,11 @@ public class ButtonToast : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
             // Rematch toast
             if (intent == 3)
             {
-                Toast toast = transform.parent.gameObject.GetComponent<Toast>();
-                toast.ClearToast();
+                transform.parent.gameObject.GetComponent<Toast>().ClearToast();
             } // Invitation requested
             else if (intent == 4)
             {
-                Toast toast = transform.parent.gameObject.GetComponent<Toast>();
-                toast.ClearToast();
+                transform.parent.gameObject.GetComponent<Toast>().ClearToast();
             }
         }
     }
