@@ -203,20 +203,20 @@ public class PanelCoin : MonoBehaviour
     {
         // All running floating-amount tweens are cancelled first, so a new change restarts them
         // from y = -10.
-        GameObject[] objectList = GameObject.FindGameObjectsWithTag("CoinEarnedText");
-        foreach (GameObject obj in objectList)
+        GameObject[] coinEarnedTexts = GameObject.FindGameObjectsWithTag("CoinEarnedText");
+        foreach (GameObject coinEarnedText in coinEarnedTexts)
         {
-            LeanTween.cancel(obj);
+            LeanTween.cancel(coinEarnedText);
         }
 
-        foreach (GameObject coinEarnedText in objectList)
+        foreach (GameObject coinEarnedText in coinEarnedTexts)
         {
             coinEarnedText.GetComponent<TMPro.TextMeshProUGUI>().enabled = true;
             coinEarnedText.GetComponent<RectTransform>().anchoredPosition = new Vector2(coinEarnedText.GetComponent<RectTransform>().anchoredPosition.x, -10);
-            Color keyColor = earningAmount < 0 ? new Color(1f, .35f, .35f, 1f) : ColorScript.yellow;
+            Color textColor = earningAmount < 0 ? new Color(1f, .35f, .35f, 1f) : ColorScript.yellow;
             // Negative values already carry "-" from ToString, so only gains get an explicit "+".
             string sign = earningAmount > 0 ? "+" : string.Empty;
-            coinEarnedText.GetComponent<TMPro.TextMeshProUGUI>().color = keyColor;
+            coinEarnedText.GetComponent<TMPro.TextMeshProUGUI>().color = textColor;
             coinEarnedText.GetComponent<TMPro.TextMeshProUGUI>().text = sign + earningAmount.ToString("N0");
             LeanTween.moveY(coinEarnedText.GetComponent<RectTransform>(), 30, 2.5f);
             LeanTween.value(coinEarnedText, coinEarnedText.GetComponent<TMPro.TextMeshProUGUI>().color, DataScript.SetAlpha(coinEarnedText.GetComponent<TMPro.TextMeshProUGUI>().color, 0), 2.5f).setOnUpdate((Color val) =>
@@ -229,12 +229,12 @@ public class PanelCoin : MonoBehaviour
         }
     }
 
-    IEnumerator SetFittedSize(GameObject cT)
+    IEnumerator SetFittedSize(GameObject coinText)
     {
         yield return new WaitForEndOfFrame();
 
-        RectTransform btRT = cT.transform.parent.gameObject.GetComponent<RectTransform>();
-        RectTransform cRT = cT.GetComponent<RectTransform>();
+        RectTransform btRT = coinText.transform.parent.gameObject.GetComponent<RectTransform>();
+        RectTransform cRT = coinText.GetComponent<RectTransform>();
         // Example: text width 100 gives (100*0.65 + 106)*2 = 342 for the parent button width; 0.65
         // matches the text's base scale.
         btRT.sizeDelta = new Vector2((cRT.rect.width *.65f + 106f) * 2,  btRT.sizeDelta.y);
