@@ -86,8 +86,8 @@ public class PanelDailyBonus : MonoBehaviour
         // the day count.
         LeanTween.cancel(gameObject);
         // Days above 5 pay like day 5; 0 or negative days fall to the default and pay nothing.
-        int num = DataScript.consecutiveDays > 5 ? 5 : DataScript.consecutiveDays;
-        switch(num)
+        int cappedDay = DataScript.consecutiveDays > 5 ? 5 : DataScript.consecutiveDays;
+        switch(cappedDay)
         {
             case 1:
             coinAmount = 10;
@@ -97,7 +97,7 @@ public class PanelDailyBonus : MonoBehaviour
             case 4:
             case 5:
             // Day 2 = 25, day 3 = 50, day 4 = 75, day 5 = 100; day 1 is a flat 10.
-            coinAmount = (num - 1) * 25;
+            coinAmount = (cappedDay - 1) * 25;
             break;
             default:
             coinAmount = 0;
@@ -119,12 +119,12 @@ public class PanelDailyBonus : MonoBehaviour
                 LeanTween.move(dayRT ,new Vector2(dayRT.anchoredPosition.x, -4), .5f + i * .05f).setEase(LeanTweenType.easeOutCubic);
                 // Past days are blue, the current day green and pulsing, future days a darkened
                 // background tint.
-                if(i < num - 1)
+                if(i < cappedDay - 1)
                 {
                     day[i].GetComponent<UnityEngine.UI.Image>().color = new Color32(43, 137, 183, 0);
                     dayRT.GetComponent<UnityEngine.UI.Image>().color = new Color32(43, 137, 183, 100);
                 }
-                else if (i == num - 1)
+                else if (i == cappedDay - 1)
                 {
                     currentDayObject = day[i];
                     day[i].GetComponent<UnityEngine.UI.Image>().color = new Color32(0, 255, 97, 0);
