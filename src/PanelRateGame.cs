@@ -45,8 +45,8 @@ public class PanelRateGame : MonoBehaviour {
 	public void OnAnimationFinish(object val)
     {
         object[] args = (object[])val;
-        int i = int.Parse((string)args[0]);
-        if (i == 1 && userLikesTheGame)
+        int code = int.Parse((string)args[0]);
+        if (code == 1 && userLikesTheGame)
         {
         	rateTextComponent.text = "That's great!\nWould you like to help us by rating?";
         	rateButtonText.GetComponent<TextMeshProUGUI>().text = "RATE";
@@ -57,7 +57,7 @@ public class PanelRateGame : MonoBehaviour {
             LeanTween.scale(gameObject, Vector3.one, 0.65f).setEase(LeanTweenType.easeOutCubic);
             LeanTween.value(gameObject, SetAlpha, myGroup.alpha, 1f, 0.65f).setEase(LeanTweenType.easeOutCubic);
         }
-		if (i == 3){
+		if (code == 3){
 			myCanvas.enabled = false;
 			GetComponent<GraphicRaycaster>().enabled = false;
 		}
