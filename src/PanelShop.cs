@@ -86,9 +86,9 @@ public class PanelShop : MonoBehaviour
 			}
 			if (DataScript.christmas)
 			{
-				foreach (GameObject go in shopSantaHats)
+				foreach (GameObject santaHat in shopSantaHats)
 				{
-					if (!go.activeSelf) go.SetActive(true);
+					if (!santaHat.activeSelf) santaHat.SetActive(true);
 				}
 			}
 			Camera.main.GetComponent<MainCamera>().Blur(true);
@@ -99,8 +99,8 @@ public class PanelShop : MonoBehaviour
 			{
 				// Stored total time is formatted as hh:mm:ss, whole days counted in the hours; 90061 s
 				// gives 25:01:01.
-				TimeSpan t = TimeSpan.FromSeconds(PlayerPrefs.GetInt("TotalTime"));
-				string totalTime = string.Format("{0:D2}:{1:D2}:{2:D2}", (int)t.TotalHours, t.Minutes, t.Seconds);
+				TimeSpan timeSpan = TimeSpan.FromSeconds(PlayerPrefs.GetInt("TotalTime"));
+				string totalTime = string.Format("{0:D2}:{1:D2}:{2:D2}", (int)timeSpan.TotalHours, timeSpan.Minutes, timeSpan.Seconds);
 				Analytics.gua.sendEventHit("Shop Ver: " + Analytics.gua.appVersion, "Checked out shop.", "Game Time: " + totalTime + " | Shop Time: " + (Time.time - shopTime) + " s", 1);
 			}
 			GetComponent<GraphicRaycaster>().enabled = false;
