@@ -33,9 +33,9 @@ public class PanelToggle : MonoBehaviour
         GetComponent<GraphicRaycaster>().enabled = false;
     }
 
-    public void ScaleUIElement(Vector2 sca)
+    public void ScaleUIElement(Vector2 size)
     {
-        myButtonRT.sizeDelta = sca;
+        myButtonRT.sizeDelta = size;
     }
 
     public void TweenColor(Color clr)
