@@ -19,7 +19,7 @@ public class PanelTutorial : MonoBehaviour {
 
     public void Show(int secs)
     {
-        if (ColorScript.instance!=null) myScreen.GetComponent<Image>().color = Color.Lerp(ColorScript.instance.palettes[(int)ColorScript.instance.index].background, ColorScript.instance.palettes[(int)ColorScript.instance.index].foreground, 0.25f);
+        if (ColorScript.instance!=null) myScreen.GetComponent<Image>().color = Color.Lerp(ColorScript.instance.palettes[ColorScript.instance.index].background, ColorScript.instance.palettes[ColorScript.instance.index].foreground, 0.25f);
 
         if (showing) return;
         LeanTween.cancel(gameObject);
@@ -42,7 +42,7 @@ public class PanelTutorial : MonoBehaviour {
             }
             showing = true;
             LeanTween.cancel(tweenID);
-            tweenID = LeanTween.value(gameObject, myGroup.alpha, (float)secs, secs / 2f).setOnUpdate((float val) =>
+            tweenID = LeanTween.value(gameObject, myGroup.alpha, secs, secs / 2f).setOnUpdate((float val) =>
             {
                 myGroup.alpha = val;
             }).setOnComplete(Dismiss).id;
@@ -52,7 +52,7 @@ public class PanelTutorial : MonoBehaviour {
     public void Dismiss()
     {
         LeanTween.cancel(tweenID);
-        tweenID = LeanTween.value(gameObject, myGroup.alpha, (float)(0), (float)0.5f).setOnUpdate((float val) =>
+        tweenID = LeanTween.value(gameObject, myGroup.alpha, 0f, 0.5f).setOnUpdate((float val) =>
         {
             myGroup.alpha = val;
         }).setOnComplete(Sleep).id;
