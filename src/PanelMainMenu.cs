@@ -377,7 +377,7 @@ public class PanelMainMenu : MonoBehaviour {
     var duration = (firstTweenDone ? 0.75F : 2F);
     UIStatus = enable;
     // This also cancels the Start scale tween and any sizeDelta tween from SetSinglePlayerMenu,
-    // because they run on this gameObject. Line 345 restarts the scale tween if it was cut short.
+    // because they run on this gameObject. The check below restarts the scale tween if it was cut short.
     LeanTween.cancel (gameObject);
     ColorScript.instance.SetColors ();
     if (enable) {
