@@ -51,7 +51,7 @@ public class Fish : MonoBehaviour
     public void SetColor()
     {
         // Larger fish get more black added to the palette colour, and so look darker.
-        GetComponent<SpriteRenderer>().color = ColorScript.instance.palettes[(int)ColorScript.instance.index].fish + Color.black * transform.localScale.x * 0.4f;
+        GetComponent<SpriteRenderer>().color = ColorScript.instance.palettes[ColorScript.instance.index].fish + Color.black * transform.localScale.x * 0.4f;
     }
 
 

@@ -15,7 +15,7 @@ public class GradientBackground : MonoBehaviour {
 
 	void Start()
 	{
-		Color clr = ColorScript.instance.palettes[(int)ColorScript.instance.index].gradientDifference;
+		Color clr = ColorScript.instance.palettes[ColorScript.instance.index].gradientDifference;
 		// Keeps the palette's alpha; SetGradientColor always uses it, not the alpha of later
 		// colours.
 		alpha = clr.a;

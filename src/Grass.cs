@@ -10,7 +10,7 @@ public class Grass : MonoBehaviour {
 
 	public void SetColorsTest()
 	{
-		Color clr = ColorScript.instance.palettes[(int)ColorScript.instance.index].grass;
+		Color clr = ColorScript.instance.palettes[ColorScript.instance.index].grass;
 		foreach(Transform child in transform)
         {
             // Small random brightness shift so blades differ in shade.
@@ -20,8 +20,8 @@ public class Grass : MonoBehaviour {
 
 	public void SetColors()
 	{
-		Color clrGrass = ColorScript.instance.palettes[(int)ColorScript.instance.index].grass;
-		Color clrFlower = ColorScript.instance.palettes[(int)ColorScript.instance.index].flower;
+		Color clrGrass = ColorScript.instance.palettes[ColorScript.instance.index].grass;
+		Color clrFlower = ColorScript.instance.palettes[ColorScript.instance.index].flower;
 
 		foreach(Transform child in transform)
 		{
