@@ -16,8 +16,8 @@ public class Cloud : MonoBehaviour {
 		leftBorder = Camera.main.ScreenToWorldPoint (Vector3.zero).x;
 		// Duration is distance divided by speed, with speed being 1.75 times the scale. So bigger
 		// clouds move faster and less transparently.
-		float delay = Mathf.Abs (myTransform.position.x - (leftBorder - 1.5f)) / (myTransform.localScale.x * 1.75f);
-		tweenPosID = LeanTween.moveX (gameObject, leftBorder - 1.5f, delay).setOnComplete (ResetCloud).id;
+		float duration = Mathf.Abs (myTransform.position.x - (leftBorder - 1.5f)) / (myTransform.localScale.x * 1.75f);
+		tweenPosID = LeanTween.moveX (gameObject, leftBorder - 1.5f, duration).setOnComplete (ResetCloud).id;
 	}
 
 	void ResetCloud () {
@@ -25,8 +25,8 @@ public class Cloud : MonoBehaviour {
 		// The cloud restarts 1.5 units beyond the right edge, so it comes back on screen out of
 		// view.
 		myTransform.position = new Vector3(Camera.main.ScreenToWorldPoint (new Vector3 (Screen.width, 0, 0)).x + 1.5f, myTransform.position.y, myTransform.position.z);
-		float delay = Mathf.Abs (myTransform.position.x - (leftBorder - 1.5f)) / (myTransform.localScale.x * 1.75f);
-		tweenPosID = LeanTween.moveX (gameObject, leftBorder - 1.5f, delay).setOnComplete (ResetCloud).id;
+		float duration = Mathf.Abs (myTransform.position.x - (leftBorder - 1.5f)) / (myTransform.localScale.x * 1.75f);
+		tweenPosID = LeanTween.moveX (gameObject, leftBorder - 1.5f, duration).setOnComplete (ResetCloud).id;
 	}
 
 	public void SetColor (Color clr) {
