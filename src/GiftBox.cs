@@ -235,7 +235,7 @@ public class GiftBox : MonoBehaviour {
 		PrepareGift(string.Empty, string.Empty, null);
 	}
 
-	void OnEverythingDisappered()
+	void OnRevealFinished()
 	{
 		// While a tap is pending, the tap handler does the fade-out instead.
 		if(waitingForTap)
@@ -292,7 +292,7 @@ public class GiftBox : MonoBehaviour {
         }
 
 		LeanTween.textAlpha(uiGiftName.GetComponent<RectTransform>(), 1f, 1f);
-		LeanTween.textAlpha(uiGiftInfo.GetComponent<RectTransform>(), 1f, 1f).setOnComplete(OnEverythingDisappered);
+		LeanTween.textAlpha(uiGiftInfo.GetComponent<RectTransform>(), 1f, 1f).setOnComplete(OnRevealFinished);
 
 		yield break;
 	}
