@@ -12,7 +12,7 @@ public class Dust : MonoBehaviour {
 	/// <summary>
 	/// Reparents only once the Main scene is loaded, so Camera.main is that scene's camera.
 	/// </summary>
-	IEnumerator DoAsync()
+	IEnumerator AttachToCameraAsync()
 	{
 		transform.SetParent(Camera.main.transform);
 		// One unit in front of the camera, so the dust moves with the view.
@@ -24,7 +24,7 @@ public class Dust : MonoBehaviour {
 	{
 		if(level == (int)GameController.Scenes.Main)
 		{
-			StartCoroutine(DoAsync());
+			StartCoroutine(AttachToCameraAsync());
 		}
 	}
 }
