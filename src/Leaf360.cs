@@ -54,7 +54,7 @@ public class Leaf360 : MonoBehaviour {
 			snow.GetComponent<ParticleSystem>().Play();
 		}
 
-		StartCoroutine(MyAsyncRoutine());
+		StartCoroutine(PreloadGameScene());
 	}
 
     void Update()
@@ -146,7 +146,7 @@ public class Leaf360 : MonoBehaviour {
 		LeanTween.scale(glow, 1.9f * glow.transform.localScale, 1.5f).setEase(LeanTweenType.easeInCubic);
 	}
 
-    IEnumerator MyAsyncRoutine()
+    IEnumerator PreloadGameScene()
     {
         async = Application.LoadLevelAsync("Game");
         // Loading continues in the background; Update releases activation after the fade.
