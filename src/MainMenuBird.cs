@@ -27,10 +27,10 @@ public class MainMenuBird : MonoBehaviour {
 	public void ShootHair() {
 
 		// get the Ui element's position
-		Vector3[] v = new Vector3[4];
-		GetComponent<RectTransform>().GetWorldCorners(v);
+		Vector3[] corners = new Vector3[4];
+		GetComponent<RectTransform>().GetWorldCorners(corners);
 		// The average of the four world corners is the rect's centre.
-		Vector2 middle = new Vector2(( v[0].x + v[1].x + v[2].x + v[3].x ) / 4, ( v[0].y + v[1].y + v[2].y + v[3].y ) / 4);
+		Vector2 middle = new Vector2(( corners[0].x + corners[1].x + corners[2].x + corners[3].x ) / 4, ( corners[0].y + corners[1].y + corners[2].y + corners[3].y ) / 4);
 
 		// A null camera converts as an overlay canvas; the burst sits 0.3 units above the centre.
 		hair.transform.position = Camera.main.ScreenToWorldPoint(RectTransformUtility.WorldToScreenPoint(null, middle)) + Vector3.up * 0.3f;
