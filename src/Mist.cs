@@ -22,8 +22,8 @@ public class Mist : MonoBehaviour {
 	public void SetColor(Color mistColor) {
 		// Layers with a higher index are more opaque, with 25 alpha steps of 255 per index on top
 		// of 45% of the palette alpha.
-		Color c = new Color(mistColor.r, mistColor.g, mistColor.b, (mistColor.a * 0.45f * 255f + index * 25) / 255f);
-		transform.GetChild(0).gameObject.GetComponent<SpriteRenderer>().color = c;
-		transform.GetChild(1).gameObject.GetComponent<SpriteRenderer>().color = c;
+		Color layerColor = new Color(mistColor.r, mistColor.g, mistColor.b, (mistColor.a * 0.45f * 255f + index * 25) / 255f);
+		transform.GetChild(0).gameObject.GetComponent<SpriteRenderer>().color = layerColor;
+		transform.GetChild(1).gameObject.GetComponent<SpriteRenderer>().color = layerColor;
 	}
 }
