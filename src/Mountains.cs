@@ -18,18 +18,18 @@ public class Mountains : MonoBehaviour {
 
 	public void SetColors() {
 		Color mColor = ColorScript.instance.palettes[ColorScript.instance.index].mountains;
-		foreach (GameObject m in mountains) {
-			LeanTween.cancel(m);
+		foreach (GameObject mountain in mountains) {
+			LeanTween.cancel(mountain);
 			// Layers further back (larger z) blend more toward the current colour and take a
 			// larger hue shift, e.g. z 4 gives a 40% blend and amount -2.
-			LeanTween.color(m, ShiftHue(Color.Lerp(mColor, ColorScript.instance.GetCurrentColor(), (m.transform.position.z - 2f)/5f), Mathf.RoundToInt((m.transform.position.z - 2f) * -1)), 0.5f);
+			LeanTween.color(mountain, ShiftHue(Color.Lerp(mColor, ColorScript.instance.GetCurrentColor(), (mountain.transform.position.z - 2f)/5f), Mathf.RoundToInt((mountain.transform.position.z - 2f) * -1)), 0.5f);
 		}
 	}
 
 	public void SetColorsTest() {
 		Color mColor = ColorScript.instance.palettes[ColorScript.instance.index].mountains;
-		foreach (GameObject m in mountains) {
-			m.GetComponent<SpriteRenderer>().color = mColor;
+		foreach (GameObject mountain in mountains) {
+			mountain.GetComponent<SpriteRenderer>().color = mColor;
 		}
 	}
 
