@@ -67,7 +67,7 @@ public abstract class PlayerTest : GameTest
 /// objectives; and the coin and objective rules of DataScript they rest on.
 public class EconomyTests : PlayerTest
 {
-    // ---------------------------------------------------------------- 13 coins on screen
+    // ---------------------------------------------------------------- coins on screen
     [Fact]
     public void CoinCounterShowsBalanceEachChangeAndTheDoubleCoinCountdown()
     {
@@ -106,7 +106,7 @@ public class EconomyTests : PlayerTest
         Assert.Equal(130, DataScript.coins);
     }
 
-    // ---------------------------------------------------------------- 14 earn coins panel
+    // ---------------------------------------------------------------- earn coins panel
     void OpenEarnPanel()
     {
         Click("Button Coin Menu");
@@ -210,7 +210,7 @@ public class EconomyTests : PlayerTest
         Assert.Equal(true, Saved("baccaratInstalled"));
     }
 
-    // ---------------------------------------------------------------- 15 offer banners
+    // ---------------------------------------------------------------- offer banners
     static GameObject BannerButton(GameObject banner) => Under(banner, "Button Bonus");
 
     [Fact]
@@ -311,7 +311,7 @@ public class EconomyTests : PlayerTest
         Assert.Equal(before + 25, DataScript.coins);
     }
 
-    // ---------------------------------------------------------------- 16 skin shop
+    // ---------------------------------------------------------------- skin shop
     void OpenShop()
     {
         Click("Button Shop");
@@ -399,7 +399,7 @@ public class EconomyTests : PlayerTest
         Assert.False(DataScript.instance.birds[index].unlocked);
     }
 
-    // ---------------------------------------------------------------- 17 daily bonus
+    // ---------------------------------------------------------------- daily bonus
     /// The player last played daysAgo days ago (the saved last day, not the clock), with that streak.
     void ComeBack(int daysAgo, int streak)
     {

@@ -7,7 +7,7 @@ using Xunit;
 /// The gift, settings and sound, the rate prompt, the info panels and sharing.
 public class PanelTests : PlayerTest
 {
-    // ---------------------------------------------------------------- 19 gift
+    // ---------------------------------------------------------------- gift
     [Fact]
     public void ThrowingTheGiftBoxRevealsTheGift()
     {
@@ -30,7 +30,7 @@ public class PanelTests : PlayerTest
         Assert.True(box.uiGiftName.GetComponent<TMPro.TextMeshProUGUI>().color.a > 0.9f);
     }
 
-    // ---------------------------------------------------------------- 20 settings and sound
+    // ---------------------------------------------------------------- settings and sound
     [Fact]
     public void SettingsInThePausePanelAreSavedAtOnce()
     {
@@ -74,7 +74,7 @@ public class PanelTests : PlayerTest
         Assert.True(DataScript.soundOn);
     }
 
-    // ---------------------------------------------------------------- 21 rate prompt
+    // ---------------------------------------------------------------- rate prompt
     [Theory]
     [InlineData(true)]
     [InlineData(false)]
@@ -95,7 +95,7 @@ public class PanelTests : PlayerTest
         Assert.True(DataScript.instance.birds[21].unlocked);
     }
 
-    // ---------------------------------------------------------------- 22 info panels
+    // ---------------------------------------------------------------- info panels
     [Fact]
     public void AnnouncementShowsOnceToAPlayerOfAnOlderVersion()
     {
@@ -154,7 +154,7 @@ public class PanelTests : PlayerTest
         Assert.Contains("startActivity", Printed);
     }
 
-    // ---------------------------------------------------------------- 23 share
+    // ---------------------------------------------------------------- share
     [Fact]
     public void ShareWritesThePictureAndSendsItAsPng()
     {

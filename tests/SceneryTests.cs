@@ -16,7 +16,7 @@ public class SceneryTests : GameTest
             "expected " + expected + ", got " + actual);
     }
 
-    // ---------------------------------------------------------------- 29 colours and scenery
+    // ---------------------------------------------------------------- colours and scenery
     [Fact]
     public void PaletteOfTheTimeOfDayColoursTheScenery()
     {
@@ -178,7 +178,7 @@ public class SceneryTests : GameTest
         Assert.True(cloud.position.x > right);
     }
 
-    // ---------------------------------------------------------------- 31 letter spacing
+    // ---------------------------------------------------------------- letter spacing
     [Fact]
     public void LetterSpacingSpreadsTheGlyphsOfEachLine()
     {
@@ -195,7 +195,7 @@ public class SceneryTests : GameTest
                 Assert.Equal(plain[q * 4 + v].position.x + shift[q], spaced[q * 4 + v].position.x, 3);
     }
 
-    // ---------------------------------------------------------------- 32 old paint shop
+    // ---------------------------------------------------------------- old paint shop
     [Fact]
     public void OldPaintShopPaintsTheSkinInThePickedColourAndDragsTheView()
     {

@@ -35,7 +35,7 @@ public class ServiceTests : GameTest
         Assert.True(DataScript.matchInProgress);
     }
 
-    // ---------------------------------------------------------------- 24 leaderboards and achievements
+    // ---------------------------------------------------------------- leaderboards and achievements
     [Fact]
     public void LeaderboardAndAchievementButtonsSignInThenShowTheirScreens()
     {
@@ -77,7 +77,7 @@ public class ServiceTests : GameTest
         Assert.DoesNotContain("Achievements UI", Printed);
     }
 
-    // ---------------------------------------------------------------- 25 quests
+    // ---------------------------------------------------------------- quests
     // The milestone's reward data: a RewardData (the game's own class) as ButtonQuest decodes it.
     static byte[] Reward(object data)
     {
@@ -113,7 +113,7 @@ public class ServiceTests : GameTest
         Assert.Equal(10, DataScript.coins);
     }
 
-    // ---------------------------------------------------------------- 26 two-player match
+    // ---------------------------------------------------------------- two-player match
     [Fact]
     public void QuickMatchIsPlayedAgainstTheOpponentToAWin()
     {
@@ -209,7 +209,7 @@ public class ServiceTests : GameTest
         Assert.DoesNotContain("Exception", Printed);
     }
 
-    // ---------------------------------------------------------------- 27 chat
+    // ---------------------------------------------------------------- chat
     [Fact]
     public void ChatMessagesShowInBubblesOnBothSides()
     {
@@ -231,7 +231,7 @@ public class ServiceTests : GameTest
         Assert.False(theirs.activeSelf);
     }
 
-    // ---------------------------------------------------------------- 28 rematch and invitations
+    // ---------------------------------------------------------------- rematch and invitations
     [Fact]
     public void RematchFromTheRestartButtonBeginsWhenTheOpponentAgrees()
     {
@@ -304,7 +304,7 @@ public class ServiceTests : GameTest
         Assert.True(DataScript.matchInProgress);
     }
 
-    // ---------------------------------------------------------------- 30 toasts and rank
+    // ---------------------------------------------------------------- toasts and rank
     [Fact]
     public void RoundThatRaisesTheRankShowsTheRankToast()
     {
